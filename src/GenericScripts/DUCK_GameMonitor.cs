@@ -1,0 +1,61 @@
+using Assets.Script;
+using Assets.Script.GenericScripts;
+using Assets.Script.Variables;
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Assets.GenericScripts
+{
+    /// <summary>
+    /// Moves every created object whose class parent is DUCKS_LIST by a random offset each frame.
+    /// </summary>
+    public class DUCK_GameMonitor : MonoBehaviour
+    {
+        float fDuckSpeed = 15f;
+        
+        // Use this for initialization
+        void Start()
+        {
+
+        }
+
+        // Update is called once per frame
+        void Update()
+        {
+            foreach (CreatedObject c in GlobalObjects.lstCreatedVariables.Where(x => x.objClass.clsParent.sClassCode == "DUCKS_LIST"))
+            {
+                // Vertical range starts at zero, so ducks only drift upward; horizontal is scaled
+                // by frame time.
+                Vector3 offset = new Vector3((UnityEngine.Random.Range(-100.0f,100.0f)* Time.deltaTime),(UnityEngine.Random.Range(00.0f, 100.0f) * Time.deltaTime));
+                ObjectAttributes lrn = c.objClass.lstAttributes.Where(x => x.clsAttrClass.sClassCode == "LEAN_DIRECTION").FirstOrDefault();
+                if(lrn != null)
+                {
+                    // A lean of 1 or -1 replaces the horizontal offset with a value not scaled by
+                    // frame time.
+                    switch (lrn.fValue)
+                    {
+                        case "1":
+                            offset.x = UnityEngine.Random.Range(-20.0f, 100.0f);
+                            break;
+                        case "-1":
+                            offset.x = UnityEngine.Random.Range(100.0f, 20.0f);
+                            break;
+                        default:
+                            // Random.Range with ints excludes the upper bound, so this yields only
+                            // -1 or 0, never 1.
+                            lrn.fValue = UnityEngine.Random.Range(-1, 1) + string.Empty;
+                            break;
+                    }
+                }
+                c.gmeCreated.transform.position += offset;
+            }
+        }
+
+        public void ClickedObject()
+        {
+            Debug.Log("Clicked 2!");
+        }
+    }
+}
