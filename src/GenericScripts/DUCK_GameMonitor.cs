@@ -1,5 +1,4 @@
 using Assets.Script;
-using Assets.Script.GenericScripts;
 using Assets.Script.Variables;
 using System;
 using System.Linq;

@@ -3,7 +3,6 @@ using UnityEngine;
 using System.Linq;
 using Assets.Script.Logic;
 using Assets.Script.Variables;
-using Assets.Script.Processing;
 using Assets.Script.Panels;
 
 

@@ -1,9 +1,7 @@
 using UnityEngine;
 using Assets.Script;
-using Assets.Script.Select;
 using Assets.Script.Variables;
 using Assets.Script.ScriptObjects;
-using Assets.Script.DialogueSystem;
 using Assets.Script.Logic;
 using Assets.GenericScripts;
 

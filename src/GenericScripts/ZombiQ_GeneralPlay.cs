@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Assets.Script.Logic;
 using Assets.Script.Variables;
-using Assets.Script.Factories;
 using System.Linq;
 
 namespace Assets.GenericScripts

@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Assets.Script.ListViewBinder.Message_Helpers;
 using Assets.Script.ScriptObjects;
-using Assets.Script.MetaData;
-using Assets.Script.Missions;
 using Assets.Script.Panels;
 using Assets.Script.Variables;
 using Random = System.Random;

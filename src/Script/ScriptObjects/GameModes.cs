@@ -11,4 +11,9 @@ namespace Assets.Script.ScriptObjects
         /// </summary>
         public static GAME_MODES eSelectedGameMode = GAME_MODES.ECO_WAR;
     }
+
+    public enum GAME_MODES
+    {
+        ECO_WAR
+    }
 }

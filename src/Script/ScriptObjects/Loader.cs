@@ -310,7 +310,7 @@ namespace Assets.Script.ScriptObjects
                     }
 
                         byte[] packet = Convert.FromBase64String(sBase64Packed);
-                        packet = DataSaver.Unzip(packet);
+                        packet = Decompress(packet);
 
                         var sx= Encoding.ASCII.GetString(packet);
                         sBase64Packed = Encoding.ASCII.GetString(Convert.FromBase64String(sx));

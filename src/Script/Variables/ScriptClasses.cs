@@ -346,14 +346,14 @@ namespace Assets.Script.Variables
     }
 
 
-    public class HelperFunctions
+    public static class HelperFunctions
     {
         /// <summary>
         /// Fisher-Yates shuffle done in place; it returns the same list instance it was given, not
         /// a copy. For n = 3 it swaps index 2 with a random index in 0..2, then index 1 with one in
         /// 0..1.
         /// </summary>
-        public static List<T> Shuffle<T>(List<T> list)
+        public static List<T> Shuffle<T>(this List<T> list)
         {
             int n = list.Count;
             while (n > 1)
