@@ -31,11 +31,18 @@ namespace Assets.Script.ScriptObjects
                         return "http://devhost.example/WebSource/DomoLoader.asmx";
                     case 4:
                         return "http://devserver.example/WebSource/DomoLoader.asmx";
+                    case 5:
+                        return sCustomUrl;
                 }
 
                 return string.Empty;
             }
         }
+
+        /// <summary>
+        /// The service's address when iUrl2Use is 5, so a run can point the loader at its own machine.
+        /// </summary>
+        public static string sCustomUrl = string.Empty;
 
         public static int iDefaultGame = 55;
         bool bWebBuild = false;
@@ -232,6 +239,32 @@ namespace Assets.Script.ScriptObjects
 
 
   
+
+        /// <summary>
+        /// Starts a load: takes the saved game, or a new one for iDefaultGame, and asks the service
+        /// for a newer version of it. webResp stays null when the service can't be reached.
+        /// </summary>
+        public void InitLoadServer()
+        {
+            lstObjects = new List<GenericObject>();
+            xmlConfigData = new XmlDocument();
+            xmlConfigData.XmlResolver = null;
+            gmImport = DataSaver.loadData<GameSave>("gamedata");
+            if (gmImport == null)
+            {
+                gmImport = new GameSave() { iGameID = iDefaultGame };
+            }
+            try
+            {
+                WebRequest webReq = WebRequest.Create(sUrl + "/GetGameData?iGameID=" + gmImport.iGameID + "&iVersion=" + gmImport.iVersion);
+                webResp = webReq.GetResponse();
+            }
+            catch (Exception ex)
+            {
+                Debug.Log("Game service not reached: " + ex.Message);
+                webResp = null;
+            }
+        }
 
         public bool InitLoadServer_IsUpdate()
         {
