@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Assets.GenericScripts;
 using Assets.Script.Logic;
 using Assets.Script.ScriptObjects;
@@ -74,6 +75,31 @@ namespace Tests
                 Console.SetOut(twOld);
             }
             return swLog.ToString();
+        }
+
+        public static void Queue(string sMethod, string sValue, int iDelay = 0, int iRepeat = 0)
+        {
+            QueueManager.lstQueue.Add(new QueueItems() { clsAction = new List<GenericActions_Window>() { new GenericActions_Window() { sMethod = sMethod, sValue = sValue, iActionDelay = iDelay, iActionRepeat = iRepeat } } });
+        }
+
+        /// <summary>
+        /// Creates a designer object of that class through the queue, as the game scripts do.
+        /// </summary>
+        public static CreatedObject Create(string sClass, string sName, string sPos)
+        {
+            Queue("CREATE_OBJ", "<CreateObject name='" + sName + "'><Location><Vector pos='" + sPos + "' scale='1,1,1' Rotation='0,0,0'/></Location><ClassName ClassName='" + sClass + "'/></CreateObject>");
+            Frames(1);
+            return GlobalObjects.lstCreatedVariables.Last();
+        }
+
+        public static double Resource(string sClass)
+        {
+            return GlobalObjects.SystemPlayers.lstPlayers[0].cResources.lstAllocatedResources.Where(x => x.clsResourceClass.sClassCode == sClass).Select(x => x.dAvaliable).FirstOrDefault();
+        }
+
+        public static string Attr(CreatedObject obj, string sCode)
+        {
+            return obj.lstAttrValues.Where(x => x.clsAttrClass.sClassCode == sCode).FirstOrDefault().fValue;
         }
 
         public static void Frames(int iCount, float fDeltaTime = 0.1f)

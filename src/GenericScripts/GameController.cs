@@ -1,8 +1,10 @@
+using System.Linq;
 using UnityEngine;
 using Assets.Script;
 using Assets.Script.Variables;
 using Assets.Script.ScriptObjects;
 using Assets.Script.Logic;
+using Assets.Script.Windows;
 using Assets.GenericScripts;
 
 
@@ -10,7 +12,8 @@ namespace Assets.GenericScripts
 {
     /// <summary>
     /// The program's start: a scene-level behaviour that hands the scene's objects to GlobalObjects
-    /// and loads the game through the Loader steps at Start.
+    /// and loads the game through the Loader steps at Start; each frame it works through the action
+    /// queue and the alerts.
     /// </summary>
     public class GameController : MonoBehaviour
     {
@@ -61,7 +64,19 @@ namespace Assets.GenericScripts
         // Update is called once per frame
         void Update()
         {
-
+            QueueManager.ProcessQueue();
+            // Alerts remove themselves from the list when destroyed, so this walks a copy.
+            foreach (AlertWindow alert in GlobalObjects.lstActiveAlerts.ToList())
+            {
+                if (!alert.bShown)
+                {
+                    alert.ShowAlert();
+                }
+                else if (alert.bDone)
+                {
+                    alert.Destroy();
+                }
+            }
         }
 
         private void FixedUpdate()
