@@ -31,20 +31,19 @@ namespace Assets.GenericScripts
                 ObjectAttributes lrn = c.objClass.lstAttributes.Where(x => x.clsAttrClass.sClassCode == "LEAN_DIRECTION").FirstOrDefault();
                 if(lrn != null)
                 {
-                    // A lean of 1 or -1 replaces the horizontal offset with a value not scaled by
-                    // frame time.
+                    // A lean of 1 or -1 replaces the horizontal offset with one drawn mostly to that
+                    // side, scaled by frame time like the one it replaces.
                     switch (lrn.fValue)
                     {
                         case "1":
-                            offset.x = UnityEngine.Random.Range(-20.0f, 100.0f);
+                            offset.x = UnityEngine.Random.Range(-20.0f, 100.0f) * Time.deltaTime;
                             break;
                         case "-1":
-                            offset.x = UnityEngine.Random.Range(100.0f, 20.0f);
+                            offset.x = UnityEngine.Random.Range(-100.0f, 20.0f) * Time.deltaTime;
                             break;
                         default:
-                            // Random.Range with ints excludes the upper bound, so this yields only
-                            // -1 or 0, never 1.
-                            lrn.fValue = UnityEngine.Random.Range(-1, 1) + string.Empty;
+                            // Random.Range with ints excludes the upper bound, so 2 gives -1, 0 or 1.
+                            lrn.fValue = UnityEngine.Random.Range(-1, 2) + string.Empty;
                             break;
                     }
                 }

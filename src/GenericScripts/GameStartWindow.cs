@@ -117,6 +117,7 @@ namespace Assets.GenericScripts
                 ga.iActionDelay = 0;
 
                 QueueManager.lstQueue.Add(new QueueItems { clsAction = new List<GenericActions_Window> {
+                    ga,
                     new GenericActions_Window(){iActionDelay=0,iActionRepeat=0,sValue="PlayerViewBase", sMethod="CLOSE_PANEL_ID" },
                     new GenericActions_Window(){iActionDelay=0,iActionRepeat=0,sValue="PlayerGameEnd", sMethod="LOAD_PANEL"}
                 } });
