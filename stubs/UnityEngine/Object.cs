@@ -172,7 +172,7 @@ namespace UnityEngine
             Transform tm = gmeCopy.transform;
             if (parent != null)
             {
-                tm.parent_ = parent;
+                tm.tmParent = parent;
                 parent.lstChildren.Add(tm);
             }
             tm.localPosition = original.transform.localPosition;
@@ -290,7 +290,7 @@ namespace UnityEngine
 
     public class Transform : Component, IEnumerable
     {
-        internal Transform parent_;
+        internal Transform tmParent;
         internal List<Transform> lstChildren = new List<Transform>();
 
         public Vector3 localPosition { get; set; }
@@ -299,7 +299,7 @@ namespace UnityEngine
 
         public Transform parent
         {
-            get { return parent_; }
+            get { return tmParent; }
             set { SetParent(value); }
         }
 
@@ -309,9 +309,9 @@ namespace UnityEngine
         public void SetParent(Transform newParent)
         {
             Vector3 vWorld = position;
-            if (parent_ != null)
-                parent_.lstChildren.Remove(this);
-            parent_ = newParent;
+            if (tmParent != null)
+                tmParent.lstChildren.Remove(this);
+            tmParent = newParent;
             if (newParent != null)
                 newParent.lstChildren.Add(this);
             position = vWorld;
@@ -322,14 +322,14 @@ namespace UnityEngine
         /// </summary>
         public Vector3 position
         {
-            get { return parent_ == null ? localPosition : parent_.position + localPosition; }
-            set { localPosition = parent_ == null ? value : value - parent_.position; }
+            get { return tmParent == null ? localPosition : tmParent.position + localPosition; }
+            set { localPosition = tmParent == null ? value : value - tmParent.position; }
         }
 
         Quaternion WorldRotation
         {
-            get { return parent_ == null ? localRotation : parent_.WorldRotation * localRotation; }
-            set { localRotation = parent_ == null ? value : Quaternion.Inverse(parent_.WorldRotation) * value; }
+            get { return tmParent == null ? localRotation : tmParent.WorldRotation * localRotation; }
+            set { localRotation = tmParent == null ? value : Quaternion.Inverse(tmParent.WorldRotation) * value; }
         }
 
         public Vector3 localEulerAngles

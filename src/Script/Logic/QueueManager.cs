@@ -19,6 +19,7 @@ namespace Assets.Script.Logic
     /// <summary>
     /// Holds the shared list of pending action lists; the list is static, so every caller sees and
     /// changes the same queue.
+    /// GameController works through it each frame with ProcessQueue.
     /// </summary>
     public class QueueManager
     {
