@@ -80,23 +80,21 @@ namespace Tests
             Scene.Frames(1);
 
             var dicWidths = new Dictionary<string, int>() { { "CAT", 1 }, { "DOG", 2 }, { "COW", 3 } };
-            int[] izWidths = Enumerable.Range(0, 3).Select(i => GameObject.Find("img_" + i).GetComponent<Image>().sprite.texture.width).ToArray();
-            Assert.Equal(new[] { 1, 2, 3 }, izWidths.OrderBy(x => x));
-            int iRight = System.Array.IndexOf(izWidths, dicWidths[GameObject.Find("lbl_IDENTIFY_CARD_textLabel").GetComponent<Text>().text]);
+            int[] Widths() => Enumerable.Range(0, 3).Select(i => GameObject.Find("img_" + i).GetComponent<Image>().sprite.texture.width).ToArray();
+            int RightButton() => System.Array.IndexOf(Widths(), dicWidths[GameObject.Find("lbl_IDENTIFY_CARD_textLabel").GetComponent<Text>().text]);
+            Assert.Equal(new[] { 1, 2, 3 }, Widths().OrderBy(x => x));
             void Click(int i)
             {
                 EventSystem.current.currentSelectedGameObject = GameObject.Find("btn_" + i);
                 GameObject.Find("btn_" + i).GetComponent<Button>().onClick.Invoke();
             }
 
-            Click(iRight);
+            Click(RightButton());
             Assert.Equal("Correct! Try the next one.", GameObject.Find("lblGameClickedMsg").GetComponent<Text>().text);
             Scene.Frames(1);
             Assert.Equal(1, Scene.Resource("PLAYER_POINTS"));
 
-            izWidths = Enumerable.Range(0, 3).Select(i => GameObject.Find("img_" + i).GetComponent<Image>().sprite.texture.width).ToArray();
-            iRight = System.Array.IndexOf(izWidths, dicWidths[GameObject.Find("lbl_IDENTIFY_CARD_textLabel").GetComponent<Text>().text]);
-            Click((iRight + 1) % 3);
+            Click((RightButton() + 1) % 3);
             Assert.Equal("Sorry, that was wrong.", GameObject.Find("lblGameClickedMsg").GetComponent<Text>().text);
             Scene.Frames(1);
             Assert.Equal(2, Scene.Resource("PLAYER_POINTS"));

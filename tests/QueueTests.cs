@@ -61,7 +61,7 @@ namespace Tests
         public void EachQueueMethod_RunsFromTheFrames()
         {
             GameController gc = Start();
-            CreatedObject objA = Scene.Create("TILE_A", "a", "0,0,0");
+            Scene.Create("TILE_A", "a", "0,0,0");
             CreatedObject objB = Scene.Create("SPACE_BULLET", "b", "1,0,0");
             CreatedObject objC = Scene.Create("SPACE_BULLET", "c", "2,0,0");
             gc.objCamara.gameObject.AddComponent<POST_GeneralPlay>();
