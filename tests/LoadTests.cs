@@ -24,7 +24,7 @@ namespace Tests
             Assert.Equal((8, 1, 8), (GlobalObjects.lstAudio[0].clip.samples, GlobalObjects.lstAudio[0].clip.channels, GlobalObjects.lstAudio[0].clip.frequency));
             Assert.Equal("Trident_Space_Fighter1", GlobalObjects.lstModels.Single().lstScripts.Single(x => x.bHasFile).sCubeName);
             Assert.Equal("MAIN", GlobalObjects.lstGamePlanes.Single().sRef);
-            Assert.Equal("UNITS_SHIP", GlobalObjects.lst2DPlanes.Single().lstColorMap.Single().clsObject.sClassCode);
+            Assert.Equal(new[] { "UNITS_SHIP", "UNITS_FIGHTER" }, GlobalObjects.lst2DPlanes.Single().lstColorMap.Select(x => x.clsObject.sClassCode));
             Assert.Single(GlobalObjects.SystemPlayers.lstPlayers);
             Assert.Equal("UNITS_FIGHTER", Loader.lstObjects.Single().lstChildUnits.Single().objClass.sClassCode);
             Assert.Equal("Guest", TempObject.GetTempObject("__USER__UserName"));

@@ -50,6 +50,7 @@ namespace Tests
             Assert.Equal("1/7", VariableDecoder.DoIt("[ITEM_REF:0].[VECTOR].[X]/[ITEM_REF:1].[ATTR].[HEALTH]"));
             string s = VariableDecoder.DoIt("[TEMP_REF|SEL].[VECTOR].[Y] [TEMP_REF|NAME] [RANDOMIZE|a] [CLASS_ATTR|KNIGHT].[ATTR].[HEALTH] {Object.DisplayName} RESC_{GOLD} RESC_{HEALTH}", GlobalObjects.lstClasses[2]);
             Assert.Equal("5 Ann a 12 KNIGHT name 30 0", s);
+            Assert.Equal("4 for Ann", VariableDecoder.DoIt("[ITEM_REF:1].[VECTOR].[X] for [TEMP_REF|NAME]"));
         }
 
         [Fact]

@@ -140,7 +140,7 @@ namespace Assets.Script.Logic
                 var sParentID = t.Replace(sSearchChk, string.Empty);
                 // A temporary value inside the item id is resolved first so the id becomes a
                 // number before it is looked up.
-                if (sParentID.Contains("[TEMP_REF|"))
+                if (sParentID.StartsWith("[TEMP_REF|"))
                 {
                     var newValue = DecodeTempString(sParentID);
                     s1 = s1.Replace(sParentID.Remove(sParentID.IndexOf(']') + 1), newValue.Remove(newValue.IndexOf(']')));

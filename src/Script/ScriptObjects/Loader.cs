@@ -627,8 +627,8 @@ namespace Assets.Script.ScriptObjects
                         }
 
                         pl2.lstColorMap.Add(clMap);
-                        GlobalObjects.lst2DPlanes.Add(pl2);
                     }
+                    GlobalObjects.lst2DPlanes.Add(pl2);
 
                 }
             }
