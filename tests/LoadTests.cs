@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Assets.Script.ScriptObjects;
@@ -25,16 +26,26 @@ namespace Tests
             Assert.Equal("Trident_Space_Fighter1", GlobalObjects.lstModels.Single().lstScripts.Single(x => x.bHasFile).sCubeName);
             Assert.Equal("MAIN", GlobalObjects.lstGamePlanes.Single().sRef);
             Assert.Equal(new[] { "UNITS_SHIP", "UNITS_FIGHTER" }, GlobalObjects.lst2DPlanes.Single().lstColorMap.Select(x => x.clsObject.sClassCode));
+            Assert.Equal(0.5f, GlobalObjects.lst2DPlanes.Single().vPixelModifier.x);
             Assert.Single(GlobalObjects.SystemPlayers.lstPlayers);
             Assert.Equal("UNITS_FIGHTER", Loader.lstObjects.Single().lstChildUnits.Single().objClass.sClassCode);
             Assert.Equal("Guest", TempObject.GetTempObject("__USER__UserName"));
         }
 
         [Fact]
-        public void FirstRun_LoadsTheGameFromTheService_AndSavesIt()
+        public void FirstRun_LoadsTheGameFromTheService_AndSavesIt_InAnyLocale()
         {
             string sData = Scene.NewDataFolder();
-            Scene.Start(Scene.sExampleGames, sData);
+            CultureInfo ciBefore = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Scene.Start(Scene.sExampleGames, sData);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = ciBefore;
+            }
 
             AssertExampleGameLoaded();
             Assert.Contains("\"iVersion\":1", File.ReadAllText(Path.Combine(sData, "gamedata.json")));

@@ -3,6 +3,7 @@ using Assets.Script.Libraries;
 using Assets.Script.Variables;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -596,13 +597,13 @@ namespace Assets.Script.ScriptObjects
                     {
                         string sPartLoc = node.Attributes["PixelModifierLocation"].Value;
                         string[] sppLo = sPartLoc.Split(',');
-                        pl2.vPixelModifier = new Vector3((float)Convert.ToDouble(sppLo[0]), (float)Convert.ToDouble(sppLo[1]), (float)Convert.ToDouble(sppLo[2]));
+                        pl2.vPixelModifier = new Vector3((float)Convert.ToDouble(sppLo[0], CultureInfo.InvariantCulture), (float)Convert.ToDouble(sppLo[1], CultureInfo.InvariantCulture), (float)Convert.ToDouble(sppLo[2], CultureInfo.InvariantCulture));
                     }
                     if (node.Attributes["WorldStartPosition"] != null)
                     {
                         string sPartLoc = node.Attributes["WorldStartPosition"].Value;
                         string[] sppLo = sPartLoc.Split(',');
-                        pl2.vWorldPos = new Vector3((float)Convert.ToDouble(sppLo[0]), (float)Convert.ToDouble(sppLo[1]), (float)Convert.ToDouble(sppLo[2]));
+                        pl2.vWorldPos = new Vector3((float)Convert.ToDouble(sppLo[0], CultureInfo.InvariantCulture), (float)Convert.ToDouble(sppLo[1], CultureInfo.InvariantCulture), (float)Convert.ToDouble(sppLo[2], CultureInfo.InvariantCulture));
                     }
                  
 
