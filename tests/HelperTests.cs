@@ -40,12 +40,12 @@ namespace Tests
         }
 
         [Fact]
-        public void ObjectMoveCommand_Init_GivesDirectionAndSpeedFromWholeSeconds()
+        public void ObjectMoveCommand_Init_GivesDirectionAndSpeedFromTheDuration()
         {
             var cmd = new ObjectMoveCommand() { vStartPosition = new Vector3(1, 0, 0), vEndPosition = new Vector3(3, 0, 0), iDuration = 2500 };
             cmd.Init();
             Assert.Equal(2f, cmd.vDirection.x);
-            Assert.Equal(0.5f, cmd.fSpeed);
+            Assert.Equal(0.625f, cmd.fSpeed);
         }
 
         [Fact]

@@ -37,6 +37,7 @@ namespace Tests
             Assert.Contains(QueueManager.lstQueue.SelectMany(x => x.clsAction), x => x.sMethod == "CREATE_WAYPOINT" && x.sValue.Contains("objRef='0'") && x.clsInstantiator == objShip);
             Assert.Equal("UNITS", GlobalObjects.lstCreatedVariables[1].objClass.clsParent.sClassCode);
 
+            UnityEngine.Resources.Load<GameObject>("Models/Fighter").transform.localScale = new Vector3(2, 2, 2);
             Scene.Queue("CREATE_OBJ", "<CreateObject name='F1'><Location><Vector pos='(1.50, 2.00, 3.00)' scale='1,1,1' Rotation='0,0,0'/></Location><ClassName ClassName='FIGHTER'/></CreateObject>");
             Scene.Queue("CREATE_OBJ", "<CreateObject name='A2'><Location><Vector pos='5,6,0' scale='2,2,2' Rotation='0,0,90'/></Location><ClassName ClassName='ANIM'/></CreateObject>");
             Scene.Frames(1);
@@ -44,6 +45,9 @@ namespace Tests
             Assert.Equal(1.5f, objFighter.gmeCreated.transform.position.x);
             Assert.NotNull(objFighter.gmeCreated.transform.Find("Trident_Space_Fighter1").GetComponent<Trident_Space_Fighter1>());
             Assert.Same(objFighter, objFighter.gmeCreated.transform.Find("Hull").GetComponent<_3dModelObject>().clsThisObject);
+            objFighter.SaveScene();
+            objFighter.LoadScene();
+            Assert.Equal(2f, objFighter.gmeCreated.transform.localScale.x);
 
             CreatedObject objAnim = GlobalObjects.lstCreatedVariables.Single(x => x.objName == "A2");
             Assert.NotNull(objAnim.gmeCreated.GetComponent<Animator>());

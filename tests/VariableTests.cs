@@ -54,10 +54,11 @@ namespace Tests
         }
 
         [Fact]
-        public void DoIt_EmptiesTheWholeTextForAnUnknownItem_AndKeepsTheDisplayNameWithoutAClass()
+        public void DoIt_EmptiesTheTextForAnUnknownItem_TheValueOfAnUnknownClassAttribute_AndKeepsTheDisplayNameWithoutAClass()
         {
             Reset();
             Assert.Equal(string.Empty, VariableDecoder.DoIt("x [ITEM_REF:9].[VECTOR].[X] y"));
+            Assert.Equal("x  y ", VariableDecoder.DoIt("x [CLASS_ATTR|NOPE].[ATTR].[HEALTH] y [CLASS_ATTR|KNIGHT].[ATTR].[NOPE]"));
             Assert.Equal("{Object.DisplayName}", VariableDecoder.DoIt("{Object.DisplayName}"));
         }
 

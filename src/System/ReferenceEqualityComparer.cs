@@ -19,7 +19,7 @@ namespace System
         public override Int32 GetHashCode(Object obj) 
         {
             if(obj == null) return 0;
-            return obj.GetHashCode();
+            return RuntimeHelpers.GetHashCode(obj);
         }
     }
 }

@@ -200,7 +200,8 @@ namespace Assets.Script.Logic
                     var sAttr = t.Remove(0, t.IndexOf("[ATTR]") + 8);
                     sAttr = sAttr.Remove(sAttr.IndexOf("]"));
 
-                    s1 = s1.Replace(sSearchChk + sParentID + "].[ATTR].[" + sAttr + "]", cls.lstAttributes.Where(x => x.clsAttrClass.sClassCode == sAttr).FirstOrDefault().fValue + string.Empty);
+                    // An unknown class or attribute gives an empty value.
+                    s1 = s1.Replace(sSearchChk + sParentID + "].[ATTR].[" + sAttr + "]", cls?.lstAttributes.Where(x => x.clsAttrClass.sClassCode == sAttr).FirstOrDefault()?.fValue + string.Empty);
                 }
                 iCheck--;
             }

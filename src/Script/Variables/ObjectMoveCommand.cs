@@ -25,7 +25,7 @@ namespace Assets.Script.Variables
         public void Init()
         {
             vDirection = (vEndPosition) - (vStartPosition);
-            fSpeed = (iDuration/1000) / (vDirection.sqrMagnitude);
+            fSpeed = (iDuration/1000f) / (vDirection.sqrMagnitude);
         }
     }
 }

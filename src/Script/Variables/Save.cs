@@ -198,8 +198,9 @@ namespace Assets.Script.Variables
                 var pltr = gmeCreated.GetComponent<Transform>();
                 pltr.position = v3DSpace;
                 // The prefab's own scale is multiplied, not replaced. A prefab scale of 2 with
-                // v3DScale 0.5 gives 1.
-                pltr.localScale = Vector3.Scale(pltr.localScale, v3DScale);
+                // v3DScale 0.5 gives 1. A reload takes the scale that SaveScene stored, which
+                // already holds the prefab's.
+                pltr.localScale = reiniti ? v3DScale : Vector3.Scale(pltr.localScale, v3DScale);
                 pltr.localEulerAngles = v3DRotation;
                 pltr.localRotation = Quaternion.Euler(v3DRotation);
                 // For each scripted part this handles "<name> 1", "<name> 2" and so on up to the
