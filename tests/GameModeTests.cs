@@ -47,25 +47,26 @@ namespace Tests
         public void MoveCamera_DragsTurnMoveAndZoomTheCamera()
         {
             Transform tm = Attach<MoveCamera>(Start()).transform;
-            void Drag(bool bRotate, bool bPan, bool bZoom, Vector3 vTo)
+            (MoveCamVariables.bCanRotating, MoveCamVariables.bCanPanning, MoveCamVariables.bCanZooming) = (true, true, true);
+            void Drag(int iButton, Vector3 vTo)
             {
-                (MoveCamVariables.bCanRotating, MoveCamVariables.bCanPanning, MoveCamVariables.bCanZooming) = (bRotate, bPan, bZoom);
-                MoveCamera.bPanActive = true;
                 Input.mousePosition = Vector3.zero;
-                Input.SetMouseButton(0, true);
-                Input.SetMouseButton(2, bZoom);
+                Input.SetMouseButton(iButton, true);
+                MoveCamera.bPanActive = true;
                 Scene.Frames(1);
                 Input.mousePosition = vTo;
+                MoveCamera.bPanActive = true;
                 Scene.Frames(1);
-                Input.SetMouseButton(0, false);
-                Input.SetMouseButton(2, false);
+                Input.SetMouseButton(iButton, false);
                 Scene.Frames(1);
             }
-            Drag(true, false, false, new Vector3(192, 0, 0));
+            Drag(1, new Vector3(192, 0, 0));
             Assert.Equal(0.4f, tm.localEulerAngles.y, 3);
-            Drag(false, true, false, new Vector3(0, 108, 0));
+            Assert.Equal(0f, tm.position.y, 3);
+            Drag(0, new Vector3(0, 108, 0));
+            Assert.Equal(0f, tm.localEulerAngles.x, 3);
             Assert.Equal(-0.4f, tm.position.y, 3);
-            Drag(false, false, true, new Vector3(0, 108, 0));
+            Drag(2, new Vector3(0, 108, 0));
             Assert.Equal(0.4f, tm.position.z, 2);
         }
 
@@ -100,6 +101,7 @@ namespace Tests
             Assert.Equal(2, Scene.Resource("PLAYER_POINTS"));
             Assert.Null(GameObject.Find("PlayerViewBase"));
             Assert.Equal("2", GameObject.Find("lblPoints").GetComponent<Text>().text);
+            Assert.Equal(("2", "1"), (TempObject.GetTempObject("LAST_GAME_NUMBER_OF_CARDS"), TempObject.GetTempObject("LAST_GAME_NR_CORRECT")));
         }
 
         [Fact]
@@ -142,6 +144,10 @@ namespace Tests
             Scene.Frames(1);
             Assert.Equal("LEFT_ROAD", Scene.Attr(objWay1, "OBJECT_PROPERTIES_ROAD_DIRECTION"));
             Assert.Equal(2, objWay1.gmeCreated.GetComponent<MeshRenderer>().material.mainTexture.width);
+
+            CreatedObject objStill = Scene.Create("GHOST_STILL", "GHOST", "0,5,0");
+            Scene.Frames(2);
+            Assert.Equal(-4f, objStill.lstWaypoints.Single().x);
 
             CreatedObject objGhost = Scene.Create("GHOST_CLASS", "GHOST", "0,0,0");
             Assert.Equal("MOVING", Scene.Attr(objGhost, "CURRENT_ACTION"));
@@ -241,6 +247,7 @@ namespace Tests
             TempObject.AddTempObject("GO_DOWN", "1");
             Scene.Frames(1);
             Assert.Equal(2f, Pos(objPlayer).y);
+            CreatedObject objNoBody = Scene.Create("GUNSHOT", "ZOMBIE", "0,2,0");
             Key(KeyCode.Space);
             Assert.DoesNotContain(objNear, GlobalObjects.lstCreatedVariables);
             Assert.Equal(("2", 1, 1), (Scene.Attr(objFar, "ZOMBIE_HITPOINTS"), Scene.Resource("NR_OF_KILLS"), Scene.Resource("AMMO_REMAINING")));
@@ -249,8 +256,12 @@ namespace Tests
             Key(KeyCode.Space);
             Key(KeyCode.Space);
             Assert.Equal("OUT OF AMMO! Press 'R' to Reload!", TempObject.GetTempObject("SCREEN_MSG"));
+            TempObject.AddTempObject("ZOMBIE_SELECTED", "1");
+            TempObject.AddTempObject("_SELECT_GAME_OBJECT_", objNoBody.iRef.ToString());
+            Scene.Frames(1);
             Key(KeyCode.R);
             Assert.Equal((2, ""), (Scene.Resource("AMMO_REMAINING"), TempObject.GetTempObject("SCREEN_MSG")));
+            GlobalObjects.lstCreatedVariables.Remove(objNoBody);
 
             Scene.Queue("CREATE_OBJ", "<CreateObject name='ZOMBIE'><Location><Vector pos='7.5,4,0' scale='1,1,1' Rotation='0,0,0'/></Location><ClassName ClassName='ZOMBIE_FAST'/></CreateObject>");
             Scene.Frames(3);
@@ -264,14 +275,25 @@ namespace Tests
         public void ZombieInvasion_SpawnsByLevelAtSpawnPoints_AndSendsEachToAnEndPoint()
         {
             GameController gc = Start();
-            Scene.Create("WAYPOINTS_ZOMBIE_SPAWNPOINT", "SP", "-6,3,0");
-            Scene.Create("WAYPOINTS_ZOMBIE_ENDPOINT", "EP", "6,-3,0");
+            var lstSpawns = new[] { (-6f, 3f), (-2f, 7f) };
+            var lstEnds = new[] { (6f, -3f), (9f, -8f) };
+            foreach (var (x, y) in lstSpawns)
+                Scene.Create("WAYPOINTS_ZOMBIE_SPAWNPOINT", "SP", x + "," + y + ",0");
+            foreach (var (x, y) in lstEnds)
+                Scene.Create("WAYPOINTS_ZOMBIE_ENDPOINT", "EP", x + "," + y + ",0");
             Scene.Queue("INCREMENT_CLASS_VALUE", "<IncClassValue><Class name='PROPERTIES_PLAYER_EXPERIENCE'/><Value with='5'/><Player index='0'/></IncClassValue>");
             Attach<ZombieInv_GeneralPlay>(gc);
             Scene.Frames(3);
             CreatedObject objZombie = GlobalObjects.lstCreatedVariables.Single(x => x.objName == "ZOMBIE");
-            Assert.Equal(("WALKER_1", -6f, 3f), (objZombie.objClass.sClassCode, Pos(objZombie).x, Pos(objZombie).y));
-            Assert.Equal((6f, -3f), (objZombie.lstWaypoints.Single().x, objZombie.lstWaypoints.Single().y));
+            Assert.Equal("WALKER_1", objZombie.objClass.sClassCode);
+            Scene.Frames(300);
+            List<CreatedObject> lstZombies = GlobalObjects.lstCreatedVariables.Where(x => x.objName == "ZOMBIE").ToList();
+            Assert.InRange(lstZombies.Count, 6, 100);
+            foreach (CreatedObject obj in lstZombies)
+            {
+                Assert.Contains((Pos(obj).x, Pos(obj).y), lstSpawns);
+                Assert.Contains((obj.lstWaypoints.Single().x, obj.lstWaypoints.Single().y), lstEnds);
+            }
         }
 
         [Fact]

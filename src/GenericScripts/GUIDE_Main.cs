@@ -99,6 +99,7 @@ namespace Assets.GenericScripts
                 {
                     //Next move towards the next waypoint
                     cChar.lstWaypoints.Add(new Waypoint { x = cDesiredWaypoint.transform.position.x, y = cDesiredWaypoint.transform.position.y, z = 1 });
+                    cChar.lstAttrValues.Where(x2 => x2.clsAttrClass.sClassCode == "CURRENT_ACTION").FirstOrDefault().fValue = "MOVING";
                 }
             }
         }

@@ -80,13 +80,13 @@ namespace Assets.GenericScripts
             {
                 tmNextCard = new TimeSpan(0, 0, 20);
             }
-            if(GlobalObjects.lstTempVariables.Where(x=>x.sRef== "_OverrideCardTime")!=null)
+            if(GlobalObjects.lstTempVariables.Where(x=>x.sRef== "_OverrideCardTime").Count()>0)
             {
-                GlobalObjects.lstTempVariables.Remove(GlobalObjects.lstTempVariables.Where(x => x.sRef == "OverrideCardTime").FirstOrDefault());
+                GlobalObjects.lstTempVariables.Remove(GlobalObjects.lstTempVariables.Where(x => x.sRef == "_OverrideCardTime").FirstOrDefault());
             }
             if(GlobalObjects.lstTempVariables.Where(x => x.sRef == "_OverrideGameTime").Count()>0)
             {
-                GlobalObjects.lstTempVariables.Remove(GlobalObjects.lstTempVariables.Where(x => x.sRef == "OverrideCardTime").FirstOrDefault());
+                GlobalObjects.lstTempVariables.Remove(GlobalObjects.lstTempVariables.Where(x => x.sRef == "_OverrideGameTime").FirstOrDefault());
             }
             // Expects buttons named btn_0 to btn_{n-1}; the index in each name is what the click
             // handler reads back.
@@ -106,6 +106,9 @@ namespace Assets.GenericScripts
         /// </summary>
         void InitSelectionGame()
         {
+            // Stores rounds shown and correct answers so far, before this round is counted.
+            TempObject.AddTempObject("LAST_GAME_NUMBER_OF_CARDS", iGameNr + string.Empty, false);
+            TempObject.AddTempObject("LAST_GAME_NR_CORRECT", iCurrect + string.Empty, false);
             // At the end one point is queued, then the play panel is closed and the end panel
             // loaded in that order.
             if (iMaxNumberOfRounds <= iGameNr)
@@ -123,9 +126,6 @@ namespace Assets.GenericScripts
                 } });
                 return;
             }
-            // Stores rounds shown and correct answers so far, before this round is counted.
-            TempObject.AddTempObject("LAST_GAME_NUMBER_OF_CARDS", iGameNr + string.Empty, false);
-            TempObject.AddTempObject("LAST_GAME_NR_CORRECT", iCurrect + string.Empty, false);
             dtLastCardTime = DateTime.Now;
             lstSelectedCards = new List<GameClass>();
             // Picks one random card index per slot; duplicates are rerolled below.
@@ -213,6 +213,7 @@ namespace Assets.GenericScripts
                 ga.iActionRepeat = 0;
                 ga.iActionDelay = 0;
                 QueueManager.lstQueue.Add(new QueueItems { clsAction = new List<GenericActions_Window> { ga } });
+                iCurrect++;
             } else
             {
             }
@@ -222,7 +223,6 @@ namespace Assets.GenericScripts
             {
                 GameObject msgObj = GameObject.Find("lblGameClickedMsg");
                 msgObj.GetComponent<Text>().text = "Correct! Try the next one.";
-                iCurrect++;
             }
             else
             {

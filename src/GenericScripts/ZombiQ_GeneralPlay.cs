@@ -208,9 +208,14 @@ namespace Assets.GenericScripts
                 {
                     int iRef = Convert.ToInt32(TempObject.GetTempObject("_SELECT_GAME_OBJECT_"));
                     CreatedObject zombieObj= GlobalObjects.lstCreatedVariables.Where(X => X.iRef == iRef).FirstOrDefault();
-                    // This return also skips the reload check for this frame.
+                    // The flags are cleared, but this return also skips the reload check for this
+                    // frame.
                     if (zombieObj == null || zombieObj.gmeCreated==null)
+                    {
+                        TempObject.AddTempObject("ZOMBIE_SELECTED", "0");
+                        TempObject.AddTempObject("FIRE", "0");
                         return;
+                    }
 
                     float fZPos = zombieObj.gmeCreated.transform.position.y;
                     if (!fzZPositions.Contains(fZPos))
@@ -240,8 +245,9 @@ namespace Assets.GenericScripts
                 QueueManager.lstQueue.Add(new Script.Logic.QueueItems { clsAction = new List<GenericActions_Window> { gaw } });
 
                 // Lane matching uses exact float equality. It works because zombies and the player
-                // are placed only at values taken from fzZPositions.
-                List<CreatedObject> lstTemp = GlobalObjects.lstCreatedVariables.Where(x => x.objName == "ZOMBIE" && x.gmeCreated.transform.position.y==clsPlayerChar.gmeCreated.transform.position.y).ToList();
+                // are placed only at values taken from fzZPositions. A zombie with no game object
+                // yet cannot be hit.
+                List<CreatedObject> lstTemp = GlobalObjects.lstCreatedVariables.Where(x => x.objName == "ZOMBIE" && x.gmeCreated != null && x.gmeCreated.transform.position.y==clsPlayerChar.gmeCreated.transform.position.y).ToList();
                 // The highest x is the zombie closest to the player, so it is hit first.
                 lstTemp = lstTemp.OrderByDescending(x => x.gmeCreated.transform.position.x).ToList();
                 // WEAPON_POWER is truncated to a whole number.

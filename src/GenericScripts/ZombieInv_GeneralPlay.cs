@@ -62,7 +62,7 @@ namespace Assets.GenericScripts
 
 			cgwTempAction = new GenericActions_Window();
 			cgwTempAction.sMethod = "DEATTACH_SCRIPT";
-			cgwTempAction.sValue = string.Format("ZombiQ_GeneralPlay");
+			cgwTempAction.sValue = string.Format("ZombieInv_GeneralPlay");
 			cgwTempAction.iActionRepeat = 0;
 			cgwTempAction.iActionDelay = 0;
 
@@ -143,9 +143,9 @@ namespace Assets.GenericScripts
 
 			    cgwTempAction.sMethod = "CREATE_OBJ";
 				// Argument {0} is the zombie class and {1} the position; {2} is not referenced. X
-				// and y come from two separately chosen spawn points, so a zombie can appear at a
-				// mix of two points. Z is always 2.
-				cgwTempAction.sValue = string.Format("<ObjectsList>\r\n<CreateObject name='ZOMBIE'>\r\n\t<Location><Vector pos='{1}' scale='{3}' Rotation='0,0,0'/></Location>\r\n\t<ClassName ClassName='{0}'></ClassName >\r\n</CreateObject></ObjectsList>\r\n", lstZombieUnits.Skip(rm.Next(0, lstZombieUnits.Count)).FirstOrDefault().sClassCode, (lstSpawnpoints.Skip(rm.Next(0, lstSpawnpoints.Count)).FirstOrDefault().gmeCreated.transform.position.x) + ", " + (lstSpawnpoints.Skip(rm.Next(0, lstSpawnpoints.Count)).FirstOrDefault().gmeCreated.transform.position.y) + ",2", "_USE_TO_BE_'Z'", "0.5,0.5,0.5");
+				// and y come from one randomly chosen spawn point. Z is always 2.
+				Vector3 vSpawn = lstSpawnpoints.Skip(rm.Next(0, lstSpawnpoints.Count)).FirstOrDefault().gmeCreated.transform.position;
+				cgwTempAction.sValue = string.Format("<ObjectsList>\r\n<CreateObject name='ZOMBIE'>\r\n\t<Location><Vector pos='{1}' scale='{3}' Rotation='0,0,0'/></Location>\r\n\t<ClassName ClassName='{0}'></ClassName >\r\n</CreateObject></ObjectsList>\r\n", lstZombieUnits.Skip(rm.Next(0, lstZombieUnits.Count)).FirstOrDefault().sClassCode, vSpawn.x + ", " + vSpawn.y + ",2", "_USE_TO_BE_'Z'", "0.5,0.5,0.5");
 
 			    cgwTempAction.iActionRepeat = 0;
 			    cgwTempAction.iActionDelay = 0;
@@ -178,7 +178,8 @@ namespace Assets.GenericScripts
 				GenericActions_Window cgwTempAction = new GenericActions_Window();
 
 				cgwTempAction.sMethod = "CREATE_OBJ";
-				cgwTempAction.sValue = string.Format("<ObjectsList><CreateObject name='ZOMBIE'>\r\n\t<Location><Vector pos='{1}' scale='{3}' Rotation='0,0,0'/></Location>\r\n\t<ClassName ClassName='{0}'></ClassName >\r\n</CreateObject></ObjectsList>\r\n", lstZombieUnits.Skip(rm.Next(0, lstZombieUnits.Count)).FirstOrDefault().sClassCode, (lstSpawnpoints.Skip(rm.Next(0, lstSpawnpoints.Count)).FirstOrDefault().gmeCreated.transform.position.x) + ", " + (lstSpawnpoints.Skip(rm.Next(0, lstSpawnpoints.Count)).FirstOrDefault().gmeCreated.transform.position.y) + ",2", "_USE_TO_BE_'Z'", "0.5,0.5,0.5");
+				Vector3 vSpawn = lstSpawnpoints.Skip(rm.Next(0, lstSpawnpoints.Count)).FirstOrDefault().gmeCreated.transform.position;
+				cgwTempAction.sValue = string.Format("<ObjectsList><CreateObject name='ZOMBIE'>\r\n\t<Location><Vector pos='{1}' scale='{3}' Rotation='0,0,0'/></Location>\r\n\t<ClassName ClassName='{0}'></ClassName >\r\n</CreateObject></ObjectsList>\r\n", lstZombieUnits.Skip(rm.Next(0, lstZombieUnits.Count)).FirstOrDefault().sClassCode, vSpawn.x + ", " + vSpawn.y + ",2", "_USE_TO_BE_'Z'", "0.5,0.5,0.5");
 
 				cgwTempAction.iActionRepeat = 0;
 				cgwTempAction.iActionDelay = 0;
@@ -205,11 +206,11 @@ namespace Assets.GenericScripts
 					x => x.clsAttrClass.sClassCode == "PROPERTIES_CHARACTER_WAYPOINT_ASSIGNED").FirstOrDefault()
 					.fValue = "true";
 
-				// As with spawning, x and y are taken from independently chosen end points.
+				// As with spawning, x and y are taken from one randomly chosen end point.
+				Vector3 vEnd = lstEndWaypoints.Skip(rm.Next(0, lstEndWaypoints.Count)).FirstOrDefault().gmeCreated.transform.position;
 				string sTemp = string.Format(
 						"<Waypoint cancelCurrent='1' objRef='{2}'><points><point pos='{0},{1},1' /></points></Waypoint>",
-						lstEndWaypoints.Skip(rm.Next(0, lstEndWaypoints.Count)).FirstOrDefault().gmeCreated.transform.position.x,
-						lstEndWaypoints.Skip(rm.Next(0, lstEndWaypoints.Count)).FirstOrDefault().gmeCreated.transform.position.y, cgoTemp.iRef);
+						vEnd.x, vEnd.y, cgoTemp.iRef);
 
 				GenericActions_Window cgwTempAction = new GenericActions_Window();
 				cgwTempAction.sMethod = "CREATE_WAYPOINT";

@@ -48,7 +48,7 @@ namespace Assets.Script.GameObjects
             // A button press stores the drag start. Motion is measured from this point every
             // frame, not from the last frame, so holding the cursor away from it keeps the camera
             // moving.
-            if (Input.GetMouseButtonDown(0))
+            if (Input.GetMouseButtonDown(iRotateKey))
             {
                 mouseOrigin = Input.mousePosition;
                 MoveCamVariables.isRotating = true;
@@ -66,7 +66,7 @@ namespace Assets.Script.GameObjects
             }
 
             // Disable movements on button release
-            if (!Input.GetMouseButton(0))
+            if (!Input.GetMouseButton(iRotateKey))
                 MoveCamVariables.isRotating = false;
             // Releasing the pan button also turns this script off until bPanActive is set again.
             if (!Input.GetMouseButton(iPanKey)) 
