@@ -80,10 +80,8 @@ namespace Assets.GenericScripts
             GlobalObjects.lstCreatedVariables = new List<CreatedObject>();
 
             GenericActions_Window qua = new GenericActions_Window();
-            qua = new GenericActions_Window();
             qua.sMethod = "DEATTACH_SCRIPT";
-            qua.sValue = string.Format("ZombiQ_GeneralPlay",
-                new object[] { });
+            qua.sValue = "ZombiQ_GeneralPlay";
             qua.iActionRepeat = 0;
             qua.iActionDelay = 0;
             QueueManager.lstQueue.Add(new Script.Logic.QueueItems { clsAction = new List<GenericActions_Window> { qua } });
@@ -91,16 +89,14 @@ namespace Assets.GenericScripts
 
             qua = new GenericActions_Window();
             qua.sMethod = "LOAD_PANEL";
-            qua.sValue = string.Format("GAME_OVER",
-                new object[] { });
+            qua.sValue = "GAME_OVER";
             qua.iActionRepeat = 0;
             qua.iActionDelay = 0;
             QueueManager.lstQueue.Add(new Script.Logic.QueueItems { clsAction = new List<GenericActions_Window> { qua } });
 
             qua = new GenericActions_Window();
             qua.sMethod = "DESTROY_ALL_OBJECT";
-            qua.sValue = string.Format(string.Empty,
-                new object[] { });
+            qua.sValue = string.Empty;
             qua.iActionRepeat = 2;
             qua.iActionDelay = 0;
             QueueManager.lstQueue.Add(new Script.Logic.QueueItems { clsAction = new List<GenericActions_Window> { qua } });
@@ -123,7 +119,7 @@ namespace Assets.GenericScripts
                 // Skip with a random offset picks one zombie class, so lstZombieUnits needs at
                 // least one entry. The zombie starts at the spawn x in a random lane.
                 gaw.sValue = string.Format("<ObjectsList>\r\n<CreateObject name='ZOMBIE'>\r\n\t<Location><Vector pos='{1}' scale='{3}' Rotation='0,0,0'/></Location>\r\n\t<ClassName ClassName='{0}'></ClassName >\r\n</CreateObject></ObjectsList>\r\n",
-                    new object[] { lstZombieUnits.Skip(rm.Next(0,lstZombieUnits.Count)).FirstOrDefault().sClassCode, fZombieStartPosX+", "+fzZPositions[rm.Next(0,fzZPositions.Count)]+",0", "_USE_TO_BE_'Z'","1,1,1"});
+                    lstZombieUnits.Skip(rm.Next(0,lstZombieUnits.Count)).FirstOrDefault().sClassCode, fZombieStartPosX+", "+fzZPositions[rm.Next(0,fzZPositions.Count)]+",0", "_USE_TO_BE_'Z'","1,1,1");
                 gaw.iActionRepeat = 0;
                 gaw.iActionDelay = 0;
                 QueueManager.lstQueue.Add(new Script.Logic.QueueItems { clsAction = new List<GenericActions_Window> { gaw } });
@@ -144,7 +140,7 @@ namespace Assets.GenericScripts
                 GenericActions_Window gaw = new GenericActions_Window();
                 gaw.sMethod = "CREATE_OBJ";
                 gaw.sValue = string.Format("<ObjectsList><CreateObject name='ZOMBIE'>\r\n\t<Location><Vector pos='{1}' scale='{3}' Rotation='0,0,0'/></Location>\r\n\t<ClassName ClassName='{0}'></ClassName >\r\n</CreateObject></ObjectsList>\r\n",
-                    new object[] { lstZombieUnits.Skip(rm.Next(0,lstZombieUnits.Count)).FirstOrDefault().sClassCode, fZombieStartPosX+", "+fzZPositions[rm.Next(0,fzZPositions.Count)]+",0", "_USE_TO_BE_'Z'","1,1,1"});
+                    lstZombieUnits.Skip(rm.Next(0,lstZombieUnits.Count)).FirstOrDefault().sClassCode, fZombieStartPosX+", "+fzZPositions[rm.Next(0,fzZPositions.Count)]+",0", "_USE_TO_BE_'Z'","1,1,1");
                 gaw.iActionRepeat = 0;
                 gaw.iActionDelay = 0;
                 QueueManager.lstQueue.Add(new Script.Logic.QueueItems { clsAction = new List<GenericActions_Window> { gaw } });
@@ -239,7 +235,7 @@ namespace Assets.GenericScripts
                 GenericActions_Window gaw = new GenericActions_Window();
                 gaw.sMethod = "CREATE_OBJ";
                 gaw.sValue = string.Format("<ObjectsList><CreateObject>\r\n\t<Location><Vector pos='{1}' scale='{3}' Rotation='0,180,0'/></Location>\r\n\t<ClassName ClassName='{0}'></ClassName >\r\n</CreateObject></ObjectsList>\r\n",
-                    new object[] { "GUNSHOT", (clsPlayerChar.gmeCreated.transform.position.x-0.7f) + ", " + (clsPlayerChar.gmeCreated.transform.position.y+0.1f) + ",0", "_USE_TO_BE_'Z'","1,1,1"});
+                    "GUNSHOT", (clsPlayerChar.gmeCreated.transform.position.x-0.7f) + ", " + (clsPlayerChar.gmeCreated.transform.position.y+0.1f) + ",0", "_USE_TO_BE_'Z'","1,1,1");
                 gaw.iActionRepeat = 0;
                 gaw.iActionDelay = 0;
                 QueueManager.lstQueue.Add(new Script.Logic.QueueItems { clsAction = new List<GenericActions_Window> { gaw } });
@@ -267,7 +263,7 @@ namespace Assets.GenericScripts
                         gaw = new GenericActions_Window();
                         gaw.sMethod = "CREATE_OBJ";
                         gaw.sValue = string.Format("<ObjectsList><CreateObject>\r\n\t<Location><Vector pos='{1}' scale='{3}' Rotation='0,180,0'/></Location>\r\n\t<RandomByParentClassName ClassName='{0}'></RandomByParentClassName >\r\n</CreateObject></ObjectsList>\r\n",
-                        new object[] { "BLOOD", (objZombie.gmeCreated.transform.position.x) + ", " + (objZombie.gmeCreated.transform.position.y+ 0.1f) + ",5", "_USE_TO_BE_'Z'", "1,1,1" });
+                        "BLOOD", (objZombie.gmeCreated.transform.position.x) + ", " + (objZombie.gmeCreated.transform.position.y+ 0.1f) + ",5", "_USE_TO_BE_'Z'", "1,1,1");
                         gaw.iActionRepeat = 0;
                         gaw.iActionDelay = 0;
                         QueueManager.lstQueue.Add(new Script.Logic.QueueItems { clsAction = new List<GenericActions_Window> { gaw } });

@@ -58,11 +58,8 @@ namespace Assets.GenericScripts
 
 
 			GenericActions_Window cgwTempAction = new GenericActions_Window();
-
-
-			cgwTempAction = new GenericActions_Window();
 			cgwTempAction.sMethod = "DEATTACH_SCRIPT";
-			cgwTempAction.sValue = string.Format("ZombieInv_GeneralPlay");
+			cgwTempAction.sValue = "ZombieInv_GeneralPlay";
 			cgwTempAction.iActionRepeat = 0;
 			cgwTempAction.iActionDelay = 0;
 
@@ -76,7 +73,7 @@ namespace Assets.GenericScripts
 
 			cgwTempAction = new GenericActions_Window();
 			cgwTempAction.sMethod = "LOAD_PANEL";
-			cgwTempAction.sValue = string.Format("GAME_OVER");
+			cgwTempAction.sValue = "GAME_OVER";
 			cgwTempAction.iActionRepeat = 0;
 			cgwTempAction.iActionDelay = 0;
 
@@ -89,7 +86,7 @@ namespace Assets.GenericScripts
 
 			cgwTempAction = new GenericActions_Window();
 			cgwTempAction.sMethod = "DESTROY_ALL_OBJECT";
-			cgwTempAction.sValue = string.Format("");
+			cgwTempAction.sValue = string.Empty;
 			cgwTempAction.iActionRepeat = 2;
 			cgwTempAction.iActionDelay = 0;
 
