@@ -27,7 +27,7 @@ namespace Assets.GenericScripts
             {
                 // Vertical range starts at zero, so ducks only drift upward; horizontal is scaled
                 // by frame time.
-                Vector3 offset = new Vector3((UnityEngine.Random.Range(-100.0f,100.0f)* Time.deltaTime),(UnityEngine.Random.Range(00.0f, 100.0f) * Time.deltaTime));
+                Vector3 offset = new Vector3((UnityEngine.Random.Range(-100.0f,100.0f)* Time.deltaTime),(UnityEngine.Random.Range(0.0f, 100.0f) * Time.deltaTime));
                 ObjectAttributes lrn = c.objClass.lstAttributes.Where(x => x.clsAttrClass.sClassCode == "LEAN_DIRECTION").FirstOrDefault();
                 if(lrn != null)
                 {

@@ -186,9 +186,8 @@ namespace Assets.GenericScripts
                 }
                 Image img = imgObj.GetComponent<Image>();
                 byte[] bytes = spr.btImageData;
-                Texture2D c = null;
                 // LoadImage resizes the 2x2 placeholder texture to the decoded image's size.
-                c = new Texture2D(2, 2);
+                Texture2D c = new Texture2D(2, 2);
                 c.LoadImage(bytes);
                 Sprite mSprite = Sprite.Create(c, new Rect(0.0f, 0.0f, c.width, c.height), new Vector2(0.5f, 0.5f));
                 img.sprite = mSprite;
@@ -214,8 +213,6 @@ namespace Assets.GenericScripts
                 ga.iActionDelay = 0;
                 QueueManager.lstQueue.Add(new QueueItems { clsAction = new List<GenericActions_Window> { ga } });
                 iCurrect++;
-            } else
-            {
             }
             // Next round starts before the result message is shown.
             InitSelectionGame();

@@ -63,7 +63,7 @@ namespace Assets.GenericScripts
             }
 
             // Points start at 0 so the first click can add to a number.
-            TempObject.AddTempObject("_TOTAL_POINTS_", string.Empty+0, false);
+            TempObject.AddTempObject("_TOTAL_POINTS_", "0", false);
             _sCreateString += "</ObjectsList>";
             var g = new GenericActions_Window { sMethod = "CREATE_OBJ", sValue = _sCreateString, iActionRepeat = 0, iActionDelay = 0 };
             QueueManager.lstQueue.Add(new QueueItems { clsAction = new List<GenericActions_Window> { g } });

@@ -50,8 +50,6 @@ namespace Assets.GenericScripts
                     if (sTiles == string.Empty)
                         continue;
 
-                    var c = new BlockInfo { sLocationClass = sTiles, iX = iWidth, iY = iHeight };
-
                     // With scale 2, the tile in column 3 of row 1 sits at x 6+1=7, y 2, z 5.
                     sCreateClassList += "<CreateObject name='world_tile'>" +
                                        "\t<Location><Vector pos='" + ((iWidth * vTileScale.x) + (vTileScale.x / 2) * iInverse) + "," + (iHeight * vTileScale.y) + ",5' scale='" + vTileScale.x + "," + vTileScale.y + "," + vTileScale.z + "' Rotation='0,180,0'/></Location>" +

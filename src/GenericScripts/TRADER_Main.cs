@@ -68,7 +68,7 @@ namespace Assets.GenericScripts
                     // third of the rate, e.g. a rate of 3 moves by -1.00 to 0.99; the upper bound
                     // is exclusive.
                     double d2 = d / 3 * 100;
-                    d += Convert.ToDouble(rm.Next((int)(d2 - (d2 * 2)), (int)d2)) / 100;
+                    d += Convert.ToDouble(rm.Next((int)-d2, (int)d2)) / 100;
                     // The rate is stored back as text, so the next pass and the recalculation read
                     // the new value.
                     xCls.lstAttributes.Where(x => x.clsAttrClass.sClassCode == "OBJECT_PROPERTIES_EXCHANGERATE_USD").FirstOrDefault().fValue = d + string.Empty;

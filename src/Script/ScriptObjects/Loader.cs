@@ -132,7 +132,7 @@ namespace Assets.Script.ScriptObjects
             if(node["CL"]!=null){
                 retObj.lstChildUnits=new List<GenericObject>();
                 foreach (XmlNode childnode in node["CL"].ChildNodes){
-                    retObj.lstChildUnits.Add(Assets.Script.ScriptObjects.Loader.ReadMenuNode(childnode));
+                    retObj.lstChildUnits.Add(ReadMenuNode(childnode));
                 }
             }
 
@@ -195,7 +195,7 @@ namespace Assets.Script.ScriptObjects
                             iDuration=Convert.ToInt32((audNode).Attributes["iS"].Value),
                             iChannels=Convert.ToInt32((audNode).Attributes["iC"].Value),
                             iSampleRate=Convert.ToInt32((audNode).Attributes["iSample"].Value),
-                            bRepeat=(audNode).Attributes["TD"].Value.ToLower()[0]=='y'?true:false,
+                            bRepeat=(audNode).Attributes["TD"].Value.ToLower()[0]=='y',
                             sCode= (audNode).Attributes["Cs"].Value
                             
                         };
@@ -405,10 +405,10 @@ namespace Assets.Script.ScriptObjects
             }
 
             
-            GlobalObjects.lstQuizes= new List<global::Assets.Script.Variables.Quizes>();
+            GlobalObjects.lstQuizes= new List<Quizes>();
             foreach (XmlNode node in this.xmlConfigData["Object"]["QZ"].ChildNodes)
             {
-                GlobalObjects.lstQuizes.Add(new Variables.Quizes()
+                GlobalObjects.lstQuizes.Add(new Quizes()
                 {
                     iAIdicator=Convert.ToInt32(node.Attributes["AI"].Value),
                     sQuestion=node.Attributes["Q"].Value,
@@ -458,8 +458,6 @@ namespace Assets.Script.ScriptObjects
 
                         }
                     };
-                    ads=new AudioDataSet();
-
                     GlobalObjects.lstAudio.Add(aFile);
 
                 }
@@ -479,7 +477,7 @@ namespace Assets.Script.ScriptObjects
                 foreach(XmlNode scrNode in node.ChildNodes){
                     GameModelScript gms=new GameModelScript(){
                         sCubeName=scrNode.Attributes["Cs"].Value,
-                        bHasFile= scrNode.Attributes["ID"].Value.Length==0?false:true
+                        bHasFile= scrNode.Attributes["ID"].Value.Length!=0
                     };
                     gm.lstScripts.Add(gms);
 

@@ -274,7 +274,6 @@ namespace Assets.Script.Variables
                 {
                     gmeCreated.AddComponent<Animator>();
                 }
-                Animator ani = gmeCreated.GetComponent<Animator>();
                 // Applied again as a local position after the parts are set up, so the stored
                 // value is relative to GameWorldPlane.
                 pltr.localPosition = v3DSpace;
@@ -296,7 +295,7 @@ namespace Assets.Script.Variables
                         var tpVal = new GenericActions_Window();
                         tpVal.sMethod = sActionVal.sMethod;
                         // "[PARENT_OBJECT]" with iRef 12 becomes "12".
-                        tpVal.sValue = sActionVal.sValue.Replace("[PARENT_OBJECT]", "" + iRef + "");
+                        tpVal.sValue = sActionVal.sValue.Replace("[PARENT_OBJECT]", iRef.ToString());
                         tpVal.iActionRepeat = sActionVal.iActionRepeat;
                         tpVal.iActionDelay = sActionVal.iActionDelay;
                         tpVal.bExecuteWhileOffline = sActionVal.bExecuteWhileOffline;

@@ -380,9 +380,7 @@ namespace Assets.Script.Variables
                 Debug.Log("not a valid Vector - " + rString + " = " + stringArray.Length);
                 return Vector3.one;
             }
-            Vector3 resultVector = new Vector3(stringArray[0], stringArray[1], stringArray[2]);
-
-            return resultVector;
+            return new Vector3(stringArray[0], stringArray[1], stringArray[2]);
         }
 
         /// <summary>
@@ -415,7 +413,7 @@ namespace Assets.Script.Variables
             {
                 //__ADD Back Button
 
-                GameObject newItem = UnityEngine.Object.Instantiate(GlobalObjects.TemplateObject, new Vector3(0, 0, -1), Quaternion.identity) as GameObject;
+                GameObject newItem = UnityEngine.Object.Instantiate(GlobalObjects.TemplateObject, new Vector3(0, 0, -1), Quaternion.identity);
                 // Parenting comes before the world position is set, so the next line places the
                 // button in world space.
                 newItem.transform.parent = GlobalObjects.rect.transform;
@@ -430,15 +428,15 @@ namespace Assets.Script.Variables
                 newItem.AddComponent<WindowClicked>();
 
                 var o = newItem.GetComponent<WindowClicked>();
-                o.sItemClass = ("BACK");
-                o.sAction = ("OPEN_CONSTRUCT_MENU");
+                o.sItemClass = "BACK";
+                o.sAction = "OPEN_CONSTRUCT_MENU";
                 // Back always returns to the root object list, not to the previous level.
                 o.objSender = new ConstructionMenuItem() { ChildObjects = Script.ScriptObjects.Loader.lstObjects, ParentObj = null };
 
             }
 
             {
-                GameObject newItem = UnityEngine.Object.Instantiate(GlobalObjects.TemplateObject, new Vector3(0, 0, -1), Quaternion.identity) as GameObject;
+                GameObject newItem = UnityEngine.Object.Instantiate(GlobalObjects.TemplateObject, new Vector3(0, 0, -1), Quaternion.identity);
                 newItem.transform.parent = GlobalObjects.rect.transform;
                 newItem.transform.position = new Vector3(-4, -3.32f, -1);
                 newItem.transform.localScale = new Vector3(10, 5, 0);
@@ -451,8 +449,8 @@ namespace Assets.Script.Variables
                 newItem.AddComponent<WindowClicked>();
 
                 var o = newItem.GetComponent<WindowClicked>();
-                o.sItemClass = ("MobileScreen");
-                o.sAction = ("OPEN_SCENE");
+                o.sItemClass = "MobileScreen";
+                o.sAction = "OPEN_SCENE";
                 o.objSender = new ConstructionMenuItem() { ChildObjects = Script.ScriptObjects.Loader.lstObjects, ParentObj = null };
             }
 
@@ -465,21 +463,21 @@ namespace Assets.Script.Variables
             if (objList == null) { return; }
             foreach (GenericObject lstSelectedItem in objList)
             {
-                GameObject newItem = UnityEngine.Object.Instantiate(GlobalObjects.TemplateObject, new Vector3(0, 0, -1), Quaternion.identity) as GameObject;
+                GameObject newItem = UnityEngine.Object.Instantiate(GlobalObjects.TemplateObject, new Vector3(0, 0, -1), Quaternion.identity);
                 newItem.transform.parent = GlobalObjects.rect.transform;
                 newItem.transform.position = new Vector3(-4, ((iCountUp * 1.05f) - 2.27f), -1);
                 newItem.transform.localScale = new Vector3(10f, 5f, 0);
 
                 // objClass must be set on every item or this line throws.
-                newItem.name = ("Btn_" + lstSelectedItem.objClass.sClassCode);
+                newItem.name = "Btn_" + lstSelectedItem.objClass.sClassCode;
 
                 TextMesh newItemText = (TextMesh)newItem.GetComponentInChildren(typeof(TextMesh));
                 newItemText.text = lstSelectedItem.objClass.sClassName;
 
                 newItem.AddComponent<WindowClicked>();
                 var o = newItem.GetComponent<WindowClicked>();
-                o.sItemClass = ("" + lstSelectedItem.objClass.sClassCode);
-                o.sAction = ("OPEN_CONSTRUCT_MENU");
+                o.sItemClass = "" + lstSelectedItem.objClass.sClassCode;
+                o.sAction = "OPEN_CONSTRUCT_MENU";
                 // ChildObjects may be null; the call above then shows only Back and Cancel.
                 o.objSender = new ConstructionMenuItem() { ChildObjects = lstSelectedItem.lstChildUnits, ParentObj = lstSelectedItem };
 

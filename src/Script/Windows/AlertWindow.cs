@@ -25,11 +25,10 @@ namespace Assets.Script.Windows
 
         DateTime dtStartedTime = DateTime.Now;
         /// <summary>
-        /// The subtraction works out to Now - iDurationMS. For example, with 5000 the alert counts
-        /// as done once more than 5 seconds have passed since construction. The clock starts at
-        /// creation, not at ShowAlert.
+        /// With 5000 the alert counts as done once more than 5 seconds have passed since
+        /// construction. The clock starts at creation, not at ShowAlert.
         /// </summary>
-        public bool bDone { get { return dtStartedTime < DateTime.Now.AddMilliseconds(iDurationMS - iDurationMS * 2); } }
+        public bool bDone { get { return dtStartedTime < DateTime.Now.AddMilliseconds(-iDurationMS); } }
 
         public void Destroy()
         {
