@@ -28,12 +28,12 @@ namespace Assets.GenericScripts
                 // Vertical range starts at zero, so ducks only drift upward; horizontal is scaled
                 // by frame time.
                 Vector3 offset = new Vector3((UnityEngine.Random.Range(-100.0f,100.0f)* Time.deltaTime),(UnityEngine.Random.Range(0.0f, 100.0f) * Time.deltaTime));
-                ObjectAttributes lrn = c.objClass.lstAttributes.Where(x => x.clsAttrClass.sClassCode == "LEAN_DIRECTION").FirstOrDefault();
-                if(lrn != null)
+                ObjectAttributes atrLean = c.objClass.lstAttributes.Where(x => x.clsAttrClass.sClassCode == "LEAN_DIRECTION").FirstOrDefault();
+                if(atrLean != null)
                 {
                     // A lean of 1 or -1 replaces the horizontal offset with one drawn mostly to that
                     // side, scaled by frame time like the one it replaces.
-                    switch (lrn.fValue)
+                    switch (atrLean.fValue)
                     {
                         case "1":
                             offset.x = UnityEngine.Random.Range(-20.0f, 100.0f) * Time.deltaTime;
@@ -43,7 +43,7 @@ namespace Assets.GenericScripts
                             break;
                         default:
                             // Random.Range with ints excludes the upper bound, so 2 gives -1, 0 or 1.
-                            lrn.fValue = UnityEngine.Random.Range(-1, 2) + string.Empty;
+                            atrLean.fValue = UnityEngine.Random.Range(-1, 2) + string.Empty;
                             break;
                     }
                 }

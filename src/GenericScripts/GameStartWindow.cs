@@ -32,7 +32,7 @@ namespace Assets.GenericScripts
         TimeSpan tmNextCard = new TimeSpan(99, 9, 99);
         TimeSpan tmEndOfGame = new TimeSpan(99, 99, 99);
         int iGameNr;
-        int iCurrect;
+        int iCorrect;
         System.Random rand = new System.Random();
         // Use this for initialization
         void Start()
@@ -108,7 +108,7 @@ namespace Assets.GenericScripts
         {
             // Stores rounds shown and correct answers so far, before this round is counted.
             TempObject.AddTempObject("LAST_GAME_NUMBER_OF_CARDS", iGameNr + string.Empty, false);
-            TempObject.AddTempObject("LAST_GAME_NR_CORRECT", iCurrect + string.Empty, false);
+            TempObject.AddTempObject("LAST_GAME_NR_CORRECT", iCorrect + string.Empty, false);
             // At the end one point is queued, then the play panel is closed and the end panel
             // loaded in that order.
             if (iMaxNumberOfRounds <= iGameNr)
@@ -187,9 +187,9 @@ namespace Assets.GenericScripts
                 Image img = imgObj.GetComponent<Image>();
                 byte[] bytes = spr.btImageData;
                 // LoadImage resizes the 2x2 placeholder texture to the decoded image's size.
-                Texture2D c = new Texture2D(2, 2);
-                c.LoadImage(bytes);
-                Sprite mSprite = Sprite.Create(c, new Rect(0.0f, 0.0f, c.width, c.height), new Vector2(0.5f, 0.5f));
+                Texture2D tex = new Texture2D(2, 2);
+                tex.LoadImage(bytes);
+                Sprite mSprite = Sprite.Create(tex, new Rect(0.0f, 0.0f, tex.width, tex.height), new Vector2(0.5f, 0.5f));
                 img.sprite = mSprite;
             }
             GameObject msgObj = GameObject.Find("lbl_IDENTIFY_CARD_textLabel");
@@ -212,7 +212,7 @@ namespace Assets.GenericScripts
                 ga.iActionRepeat = 0;
                 ga.iActionDelay = 0;
                 QueueManager.lstQueue.Add(new QueueItems { clsAction = new List<GenericActions_Window> { ga } });
-                iCurrect++;
+                iCorrect++;
             }
             // Next round starts before the result message is shown.
             InitSelectionGame();

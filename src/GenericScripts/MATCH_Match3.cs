@@ -80,16 +80,16 @@ namespace Assets.GenericScripts
                 TempObject.AddTempObject("_SELECTED_ITEM_", string.Empty, false);
 
                 //The first part that was clicked should not be processed
-                var sInfo = lstBlocks.Where(x => cThisObj.gmeCreated != null && x.fX == cThisObj.gmeCreated.transform.position.x && x.fY == cThisObj.gmeCreated.transform.position.y).FirstOrDefault();
-                if (sInfo == null){Debug.Log("Big shit"); return;}
+                var miClicked = lstBlocks.Where(x => cThisObj.gmeCreated != null && x.fX == cThisObj.gmeCreated.transform.position.x && x.fY == cThisObj.gmeCreated.transform.position.y).FirstOrDefault();
+                if (miClicked == null){Debug.Log("Big shit"); return;}
 
                 // Marked destroyed before the neighbour search so the flood fill does not come
                 // back to the clicked tile.
-                sInfo.bDestroyed = true;
+                miClicked.bDestroyed = true;
                 // Starts at -1, so clicking one tile with no neighbours costs a point; each linked
                 // tile adds its own ITEMPOINTS.
                 FunctionCheckRet cret = new FunctionCheckRet { sCreateObject = "<ObjectsList>", sDestroyObject = string.Format("<DestroyObject><ItemRef value='{0}' /> </DestroyObject>", cThisObj.iRef), fPoints = -1 };
-                FunctionCheckRet cret2 = FindRelatedItems(sInfo.iX, sInfo.iY, sInfo.sItemClass, cThisObj);
+                FunctionCheckRet cret2 = FindRelatedItems(miClicked.iX, miClicked.iY, miClicked.sItemClass, cThisObj);
                 cret.fPoints += cret2.fPoints;
                 cret.sCreateObject += cret2.sCreateObject;
                 cret.sDestroyObject += cret2.sDestroyObject;
@@ -135,10 +135,10 @@ namespace Assets.GenericScripts
         /// </summary>
         public FunctionCheckRet CheckItem(int ix, int iy, string sClass, FunctionCheckRet cRet)
         {
-            var sInfo = lstBlocks.Where(x => x.iX == ix && x.iY == iy && x.sItemClass == sClass && !x.bDestroyed).FirstOrDefault();
-            if (sInfo != null)
+            var miNeighbour = lstBlocks.Where(x => x.iX == ix && x.iY == iy && x.sItemClass == sClass && !x.bDestroyed).FirstOrDefault();
+            if (miNeighbour != null)
             {
-                var cRet2 = ProcessItem(sInfo);
+                var cRet2 = ProcessItem(miNeighbour);
                 cRet.sDestroyObject += cRet2.sDestroyObject;
                 cRet.sCreateObject += cRet2.sCreateObject;
                 cRet.fPoints += cRet2.fPoints;

@@ -28,11 +28,11 @@ namespace Assets.GenericScripts
         // Use this for initialization
         void Start()
         {
-            string sMapID = TempObject.GetTempObject("PLAYER_SHIP", false);
+            string sShipID = TempObject.GetTempObject("PLAYER_SHIP", false);
 
             // The ship is found by matching the stored id against each created object's iRef as
             // text; if none matches, Update does nothing from then on.
-            cPlayerObject = GlobalObjects.lstCreatedVariables.Where(x => x.iRef.ToString() == sMapID).FirstOrDefault();
+            cPlayerObject = GlobalObjects.lstCreatedVariables.Where(x => x.iRef.ToString() == sShipID).FirstOrDefault();
         }
         void OnDestroy()
         {

@@ -25,12 +25,12 @@ namespace Assets.GenericScripts
     {
         //Local Vars
         System.Random rm = new System.Random();
-        DateTime dtLastCurrencySuffle;
+        DateTime dtLastCurrencyShuffle;
 
         // Use this for initialization
         void Start()
         {
-            dtLastCurrencySuffle = DateTime.Now;
+            dtLastCurrencyShuffle = DateTime.Now;
             RecalculateCurrency();
         }
         /// <summary>
@@ -56,7 +56,7 @@ namespace Assets.GenericScripts
         {
             // Runs once more than ten seconds have passed since the last shuffle, checked against
             // wall-clock time.
-            if (dtLastCurrencySuffle < DateTime.Now.Subtract(TimeSpan.FromSeconds(10)))
+            if (dtLastCurrencyShuffle < DateTime.Now.Subtract(TimeSpan.FromSeconds(10)))
             {
                 foreach (GameClass xCls in GlobalObjects.lstClasses.Where(x => x.clsParent.sClassCode == "CURRENCIES"))
                 {
@@ -75,7 +75,7 @@ namespace Assets.GenericScripts
                 }
 
                 RecalculateCurrency();
-                dtLastCurrencySuffle = DateTime.Now;
+                dtLastCurrencyShuffle = DateTime.Now;
             }
 
         }

@@ -36,7 +36,7 @@ namespace Assets.GenericScripts
         /// spawns.
         /// </summary>
         int iCurrentLimit = 5500;
-        int iCurrentFrameCount = 0;
+        int iNextSpawnMS = 0;
         int iChanceFrameCount = 0;
         System.Random rm = new System.Random();
 
@@ -110,9 +110,8 @@ namespace Assets.GenericScripts
 
             if (TempObject.GetTempObject("_GAME_PAUSED_") == "1")
                 return;
-            // Timed spawn. iCurrentFrameCount counts down in milliseconds of real time, despite
-            // its name.
-            if (iCurrentFrameCount<=0)
+            // Timed spawn. iNextSpawnMS counts down in milliseconds of real time.
+            if (iNextSpawnMS<=0)
             {
                 GenericActions_Window gaw = new GenericActions_Window();
                 gaw.sMethod = "CREATE_OBJ";
@@ -123,7 +122,7 @@ namespace Assets.GenericScripts
                 gaw.iActionRepeat = 0;
                 gaw.iActionDelay = 0;
                 QueueManager.lstQueue.Add(new Script.Logic.QueueItems { clsAction = new List<GenericActions_Window> { gaw } });
-                iCurrentFrameCount = iCurrentLimit;
+                iNextSpawnMS = iCurrentLimit;
                 iCurrentLimit -= 250;
                 if (iCurrentLimit < 1000)
                     iCurrentLimit = 1000;
@@ -150,22 +149,22 @@ namespace Assets.GenericScripts
             // This countdown drops by 10 to 49 per frame, not per millisecond, so it runs faster
             // at higher frame rates. From 1000 it takes about 34 frames.
             iChanceFrameCount -= rm.Next(10, 50);
-            iCurrentFrameCount-= Convert.ToInt32(Time.deltaTime*1000);
+            iNextSpawnMS-= Convert.ToInt32(Time.deltaTime*1000);
 
             // Zombies walk in +x toward the player. Returning right after Remove means the
             // enumeration never continues over the changed list.
-            foreach (CreatedObject clsImage in GlobalObjects.lstCreatedVariables.Where(x => x.objName == "ZOMBIE" ))
+            foreach (CreatedObject clsZombie in GlobalObjects.lstCreatedVariables.Where(x => x.objName == "ZOMBIE" ))
             {
                 // The first zombie with no game object stops movement for all zombies after it in
                 // this frame.
-                if (clsImage.gmeCreated==null)
+                if (clsZombie.gmeCreated==null)
                     break;
-                float fSpeed = (float)Convert.ToDecimal(clsImage.lstAttrValues.Where(x => x.clsAttrClass.sClassCode == "ZOMBIE_SPEED").FirstOrDefault().fValue);
-                clsImage.gmeCreated.transform.position = clsImage.gmeCreated.transform.position + Vector3.right * fSpeed * Time.deltaTime;
-                if (clsImage.gmeCreated.transform.position.x >= fPlayerStart_X)
+                float fSpeed = (float)Convert.ToDecimal(clsZombie.lstAttrValues.Where(x => x.clsAttrClass.sClassCode == "ZOMBIE_SPEED").FirstOrDefault().fValue);
+                clsZombie.gmeCreated.transform.position = clsZombie.gmeCreated.transform.position + Vector3.right * fSpeed * Time.deltaTime;
+                if (clsZombie.gmeCreated.transform.position.x >= fPlayerStart_X)
                 {
-                    Destroy(clsImage.gmeCreated);
-                    GlobalObjects.lstCreatedVariables.Remove(clsImage);
+                    Destroy(clsZombie.gmeCreated);
+                    GlobalObjects.lstCreatedVariables.Remove(clsZombie);
                     EndGame();
                     return;
                 }

@@ -19,7 +19,7 @@ namespace Assets.GenericScripts
 		List<CreatedObject> lstSpawnpoints;
 
 
-		int iCurrentFrameCount;
+		int iNextSpawnMS;
 
 		int iCurrentLimit = 5500;
 
@@ -133,7 +133,7 @@ namespace Assets.GenericScripts
 			lstActiveZombies = GlobalObjects.lstCreatedVariables.Where(x => x.objClass.clsParent.sClassCode == "CHARACTERS_ZOMBIES").ToList();
 
 
-			if (iCurrentFrameCount <= 0)
+			if (iNextSpawnMS <= 0)
 			{
 				//Spawn a zombie rnadomly
 				GenericActions_Window cgwTempAction = new GenericActions_Window();
@@ -154,7 +154,7 @@ namespace Assets.GenericScripts
 
 				// The timer is reset to the current interval before the interval shrinks, so the
 				// first gap is 5500 ms, then 5250 ms, and so on.
-				iCurrentFrameCount = iCurrentLimit;
+				iNextSpawnMS = iCurrentLimit;
 
 				// The interval loses 250 ms per timed spawn and stops at 1000 ms, which it reaches
 				// after 18 spawns.
@@ -192,8 +192,8 @@ namespace Assets.GenericScripts
 			// The chance counter drops by 10 to 49 per frame whatever the frame time, so the
 			// chance spawn depends on frame rate while the main timer does not.
 			iChanceFrameCount -= rm.Next(10,50);
-			// The main timer counts milliseconds: a 16 ms frame takes 16 off iCurrentFrameCount.
-			iCurrentFrameCount -= Convert.ToInt32(Time.deltaTime*1000);
+			// The main timer counts milliseconds: a 16 ms frame takes 16 off iNextSpawnMS.
+			iNextSpawnMS -= Convert.ToInt32(Time.deltaTime*1000);
 
 			foreach (CreatedObject cgoTemp in lstActiveZombies.Where(x=> x.lstAttrValues.Where(x1=>x1.clsAttrClass.sClassCode == "PROPERTIES_CHARACTER_WAYPOINT_ASSIGNED" & x1.fValue == "false").Count() > 0))
 			{

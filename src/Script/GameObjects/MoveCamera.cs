@@ -31,12 +31,12 @@ namespace Assets.Script.GameObjects
 
         private Vector3 mouseOrigin;    // Position of cursor when mouse dragging starts
         public GameObject gmeCamObj;
-        private Camera cmeCamrara;
+        private Camera cmeCamera;
 
         // Use this for initialization
         void Start()
         {
-            cmeCamrara = GetComponent<Camera>();
+            cmeCamera = GetComponent<Camera>();
         }
 
         // Update is called once per frame
@@ -83,7 +83,7 @@ namespace Assets.Script.GameObjects
             {
                 // For a full-screen camera, a 192-pixel drag on a 1920-wide screen gives 0.1, and
                 // 0.1 times a turnSpeed of 4 is 0.4 degrees per frame.
-                Vector3 pos = cmeCamrara.ScreenToViewportPoint(Input.mousePosition - mouseOrigin);
+                Vector3 pos = cmeCamera.ScreenToViewportPoint(Input.mousePosition - mouseOrigin);
                 transform.RotateAround(transform.position, transform.right, -pos.y * MoveCamVariables.turnSpeed);
                 transform.RotateAround(transform.position, Vector3.up, pos.x * MoveCamVariables.turnSpeed);
             }
@@ -91,7 +91,7 @@ namespace Assets.Script.GameObjects
             // Move the camera on it's XY plane
             if (MoveCamVariables.isPanning && MoveCamVariables.bCanPanning)
             {
-                Vector3 pos = cmeCamrara.ScreenToViewportPoint(Input.mousePosition - mouseOrigin);
+                Vector3 pos = cmeCamera.ScreenToViewportPoint(Input.mousePosition - mouseOrigin);
 
                 Vector3 move = new Vector3(pos.x * MoveCamVariables.panSpeed, pos.y * MoveCamVariables.panSpeed, 0);
                 // Negated so the scene follows the cursor.
@@ -101,7 +101,7 @@ namespace Assets.Script.GameObjects
             // Move the camera linearly along Z axis
             if (MoveCamVariables.isZooming && MoveCamVariables.bCanZooming)
             {
-                Vector3 pos = cmeCamrara.ScreenToViewportPoint(Input.mousePosition - mouseOrigin);
+                Vector3 pos = cmeCamera.ScreenToViewportPoint(Input.mousePosition - mouseOrigin);
                 
                 Vector3 move = pos.y * MoveCamVariables.zoomSpeed * transform.forward;
                 transform.Translate(move, Space.World);

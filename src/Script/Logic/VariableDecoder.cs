@@ -109,14 +109,14 @@ namespace Assets.Script.Logic
                 }
                 else
                 {
-                    string t2 = TempObject.GetTempObject(setDecode, false);
+                    string sValue = TempObject.GetTempObject(setDecode, false);
                     // An empty result on the first lookup triggers a second lookup with the flag
                     // set to true.
-                    if (t2 == string.Empty)
+                    if (sValue == string.Empty)
                     {
-                        t2 = TempObject.GetTempObject(setDecode, true);
+                        sValue = TempObject.GetTempObject(setDecode, true);
                     }
-                    sDecoded = sDecoded.Replace("[TEMP_REF|" + setOrig, t2 + reList);
+                    sDecoded = sDecoded.Replace("[TEMP_REF|" + setOrig, sValue + reList);
                 }
                 iCheck--;
             }
@@ -130,20 +130,20 @@ namespace Assets.Script.Logic
         /// </summary>
         public static string DoIt(string sInput, GameClass clsGameObj = null)
         {
-            var s1 = sInput;
+            var sDecoded = sInput;
 
             var iCheck = 1000;
             string sSearchChk = "[ITEM_REF:";
-            while (s1.Contains(sSearchChk) && iCheck > 0)
+            while (sDecoded.Contains(sSearchChk) && iCheck > 0)
             {
-                var t = s1.Remove(0, s1.IndexOf(sSearchChk));
+                var t = sDecoded.Remove(0, sDecoded.IndexOf(sSearchChk));
                 var sParentID = t.Replace(sSearchChk, string.Empty);
                 // A temporary value inside the item id is resolved first so the id becomes a
                 // number before it is looked up.
                 if (sParentID.StartsWith("[TEMP_REF|"))
                 {
                     var newValue = DecodeTempString(sParentID);
-                    s1 = s1.Replace(sParentID.Remove(sParentID.IndexOf(']') + 1), newValue.Remove(newValue.IndexOf(']')));
+                    sDecoded = sDecoded.Replace(sParentID.Remove(sParentID.IndexOf(']') + 1), newValue.Remove(newValue.IndexOf(']')));
                     sParentID = newValue;
                 }
                 sParentID = sParentID.Remove(sParentID.IndexOf("]"));
@@ -160,39 +160,39 @@ namespace Assets.Script.Logic
                     return string.Empty;
                 }
 
-                if (s1.Contains(sSearchChk + sParentID + "].[VECTOR]"))
+                if (sDecoded.Contains(sSearchChk + sParentID + "].[VECTOR]"))
                 {
-                    s1 = s1.Replace("[ITEM_REF:" + sParentID + "].[VECTOR].[X]", obj.v3DSpace.x + string.Empty);
-                    s1 = s1.Replace("[ITEM_REF:" + sParentID + "].[VECTOR].[Y]", obj.v3DSpace.y + string.Empty);
-                    s1 = s1.Replace("[ITEM_REF:" + sParentID + "].[VECTOR].[Z]", obj.v3DSpace.z + string.Empty);
+                    sDecoded = sDecoded.Replace("[ITEM_REF:" + sParentID + "].[VECTOR].[X]", obj.v3DSpace.x + string.Empty);
+                    sDecoded = sDecoded.Replace("[ITEM_REF:" + sParentID + "].[VECTOR].[Y]", obj.v3DSpace.y + string.Empty);
+                    sDecoded = sDecoded.Replace("[ITEM_REF:" + sParentID + "].[VECTOR].[Z]", obj.v3DSpace.z + string.Empty);
                 }
 
-                if (s1.Contains(sSearchChk + sParentID + "].[ATTR].["))
+                if (sDecoded.Contains(sSearchChk + sParentID + "].[ATTR].["))
                 {
-                    var tAttr = s1.Remove(0, s1.IndexOf(sSearchChk + sParentID + "].[ATTR].["));
+                    var tAttr = sDecoded.Remove(0, sDecoded.IndexOf(sSearchChk + sParentID + "].[ATTR].["));
                     var sAttrID = tAttr.Replace(sSearchChk + sParentID + "].[ATTR].[", string.Empty);
                     sAttrID = sAttrID.Remove(sAttrID.IndexOf("]"));
                     var objAtt = obj.lstAttrValues.Where(x => x.clsAttrClass.sClassCode == sAttrID).FirstOrDefault();
-                    s1 = s1.Replace(sSearchChk + sParentID + "].[ATTR].[" + sAttrID + "]",objAtt == null ? string.Empty : objAtt.fValue);
+                    sDecoded = sDecoded.Replace(sSearchChk + sParentID + "].[ATTR].[" + sAttrID + "]",objAtt == null ? string.Empty : objAtt.fValue);
                 }
                 iCheck--;
             }
             // Runs after item references because those can leave temporary tokens behind; random
             // picks come next so options may contain already resolved values.
-            s1 = DecodeTempString(s1);
+            sDecoded = DecodeTempString(sDecoded);
 
-            s1 = DecodeRandomize(s1);
+            sDecoded = DecodeRandomize(sDecoded);
 
             sSearchChk = "[CLASS_ATTR|";
             iCheck = 1000;
 
-            while (s1.Contains(sSearchChk) && iCheck > 0)
+            while (sDecoded.Contains(sSearchChk) && iCheck > 0)
             {
-                var t = s1.Remove(0, s1.IndexOf(sSearchChk));
+                var t = sDecoded.Remove(0, sDecoded.IndexOf(sSearchChk));
                 var sParentID = t.Replace(sSearchChk, string.Empty);
                 sParentID = sParentID.Remove(sParentID.IndexOf("]"));
 
-                if (s1.Contains(sSearchChk + sParentID + "].[ATTR]"))
+                if (sDecoded.Contains(sSearchChk + sParentID + "].[ATTR]"))
                 {
                     var cls = GlobalObjects.lstClasses.Where(x => x.sClassCode == sParentID).FirstOrDefault();
                     // Skips "[ATTR]" plus the ".[" that follows it, 8 characters, to reach the
@@ -201,25 +201,25 @@ namespace Assets.Script.Logic
                     sAttr = sAttr.Remove(sAttr.IndexOf("]"));
 
                     // An unknown class or attribute gives an empty value.
-                    s1 = s1.Replace(sSearchChk + sParentID + "].[ATTR].[" + sAttr + "]", cls?.lstAttributes.Where(x => x.clsAttrClass.sClassCode == sAttr).FirstOrDefault()?.fValue + string.Empty);
+                    sDecoded = sDecoded.Replace(sSearchChk + sParentID + "].[ATTR].[" + sAttr + "]", cls?.lstAttributes.Where(x => x.clsAttrClass.sClassCode == sAttr).FirstOrDefault()?.fValue + string.Empty);
                 }
                 iCheck--;
             }
 
 
-            if (clsGameObj != null && s1.Contains("{Object.DisplayName}"))
+            if (clsGameObj != null && sDecoded.Contains("{Object.DisplayName}"))
             {
                 // Only replaced when a game object is passed; otherwise the token stays in the
                 // text.
-                s1 = s1.Replace("{Object.DisplayName}", clsGameObj.sClassName);
+                sDecoded = sDecoded.Replace("{Object.DisplayName}", clsGameObj.sClassName);
             }
 
             iCheck = 1000;
             sSearchChk = "RESC_{";
 
-            while (s1.Contains(sSearchChk) && iCheck > 0)
+            while (sDecoded.Contains(sSearchChk) && iCheck > 0)
             {
-                var sCode =  s1.Remove(0,s1.IndexOf(sSearchChk));
+                var sCode =  sDecoded.Remove(0,sDecoded.IndexOf(sSearchChk));
                 // Trims the match to end at the first "}" unless that brace is already the last
                 // character.
                 if (sCode.IndexOf('}') < sCode.Length - 1)
@@ -232,17 +232,17 @@ namespace Assets.Script.Logic
                     x => x.clsResourceClass.sClassCode == sCode.Replace("RESC_{",string.Empty).Replace("}",string.Empty)).FirstOrDefault();
                 if (res != null)
                 {
-                    s1 = s1.Replace(sCode,res.dAvaliable.ToString());
+                    sDecoded = sDecoded.Replace(sCode,res.dAvaliable.ToString());
                 }
                 else
                 {
                     // A missing resource shows as "0" so the token never stays in the text.
-                    s1 = s1.Replace(sCode, "0");    
+                    sDecoded = sDecoded.Replace(sCode, "0");    
                 }
                 iCheck--;
             }
 
-            return s1;
+            return sDecoded;
         }
 
 

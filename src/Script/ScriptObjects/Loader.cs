@@ -83,12 +83,12 @@ namespace Assets.Script.ScriptObjects
             ga.lstActions2Inc=new List<GenericActions_Increments>();
             //Actions 2 Increment
             if(node["A2U"]!=null){
-                foreach (XmlNode actions__inc in node["A2U"].ChildNodes){
+                foreach (XmlNode incNode in node["A2U"].ChildNodes){
                     GenericActions_Increments gai=new GenericActions_Increments();
-                    gai.fValue2Increment=Convert.ToDouble(actions__inc.Attributes["Value"].Value);
-                    gai.objClass= GlobalObjects.lstClasses.Where(x => x.iClassID == Convert.ToInt32(actions__inc.Attributes["Cs"].Value)).FirstOrDefault();
-                    gai.sActionDelay=actions__inc.Attributes["AD"].Value;
-                    gai.sActionRepeat=actions__inc.Attributes["AR"].Value;
+                    gai.fValue2Increment=Convert.ToDouble(incNode.Attributes["Value"].Value);
+                    gai.objClass= GlobalObjects.lstClasses.Where(x => x.iClassID == Convert.ToInt32(incNode.Attributes["Cs"].Value)).FirstOrDefault();
+                    gai.sActionDelay=incNode.Attributes["AD"].Value;
+                    gai.sActionRepeat=incNode.Attributes["AR"].Value;
                     ga.lstActions2Inc.Add(gai);
 
                 }
@@ -96,17 +96,17 @@ namespace Assets.Script.ScriptObjects
             ga.lstActions2Call=new List<GenericActions_Window>();
             //Actions 2 Call
             if(node["A2E"]!=null){
-                foreach (XmlNode actions__inc in node["A2E"].ChildNodes){
-                    GenericActions_Window gai=new GenericActions_Window();
-                    gai.sMethod=actions__inc.Attributes["Cs"].Value;
-                    gai.sValue=System.Text.Encoding.ASCII.GetString(Convert.FromBase64String(actions__inc.Attributes["Value"].Value));
-                    gai.sActionDelay=actions__inc.Attributes["AD"].Value;
-                    gai.sActionRepeat=actions__inc.Attributes["AR"].Value;
-                    gai.sVarType=actions__inc.Attributes["VT"].Value;
-                    if(actions__inc.Attributes["iOff"].Value=="1"){
-                        gai.bExecuteWhileOffline=true;
+                foreach (XmlNode callNode in node["A2E"].ChildNodes){
+                    GenericActions_Window gaw=new GenericActions_Window();
+                    gaw.sMethod=callNode.Attributes["Cs"].Value;
+                    gaw.sValue=System.Text.Encoding.ASCII.GetString(Convert.FromBase64String(callNode.Attributes["Value"].Value));
+                    gaw.sActionDelay=callNode.Attributes["AD"].Value;
+                    gaw.sActionRepeat=callNode.Attributes["AR"].Value;
+                    gaw.sVarType=callNode.Attributes["VT"].Value;
+                    if(callNode.Attributes["iOff"].Value=="1"){
+                        gaw.bExecuteWhileOffline=true;
                     }
-                    ga.lstActions2Call.Add(gai);
+                    ga.lstActions2Call.Add(gaw);
                 }
             }
 
@@ -116,10 +116,10 @@ namespace Assets.Script.ScriptObjects
             //Attributes
             if(node["ObjAts"]!=null){
                 retObj.lstAttributes=new List<ObjectAttributes>();
-                foreach (XmlNode ocostnode in node["ObjAts"].ChildNodes){
+                foreach (XmlNode atrNode in node["ObjAts"].ChildNodes){
                     ObjectAttributes oa=new ObjectAttributes();
-                    oa.fValue=ocostnode.Attributes["DF"].Value;
-                    oa.clsAttrClass=GlobalObjects.lstClasses.Where(x => x.iClassID == Convert.ToInt32(ocostnode.Attributes["OC"].Value)).FirstOrDefault();
+                    oa.fValue=atrNode.Attributes["DF"].Value;
+                    oa.clsAttrClass=GlobalObjects.lstClasses.Where(x => x.iClassID == Convert.ToInt32(atrNode.Attributes["OC"].Value)).FirstOrDefault();
                     if(GlobalObjects.lstClasses.Where(x=> x.iClassID==retObj.objClass.iClassID && x.lstAttributes.Where(x2=> x2.clsAttrClass.iClassID==oa.clsAttrClass.iClassID).Count()>0).Count()==0){
                        GlobalObjects.lstClasses.Where(x=> x.iClassID==retObj.objClass.iClassID).FirstOrDefault().lstAttributes.Add(oa);
                     }
@@ -185,8 +185,8 @@ namespace Assets.Script.ScriptObjects
 
                         var sI = Encoding.ASCII.GetString(Convert.FromBase64String((audNode).Attributes["ID"].Value));
 
-                        var bb = sI.Split(';');
-                        var fzAudioData = Array.ConvertAll(bb, new Converter<string, float>(Assets.Script.Audio.Loader.ParseWithError));
+                        var sSamples = sI.Split(';');
+                        var fzAudioData = Array.ConvertAll(sSamples, new Converter<string, float>(Assets.Script.Audio.Loader.ParseWithError));
 
                       
                         AudioDataSet ads = new AudioDataSet()
@@ -303,8 +303,8 @@ namespace Assets.Script.ScriptObjects
                  Debug.Log("No Update");
                 gmImport.bUpdate=false;
  
-            string String = Encoding.ASCII.GetString(Convert.FromBase64String(gmImport.sDox));
-            xmlConfigData.LoadXml(String);
+            string sGameXml = Encoding.ASCII.GetString(Convert.FromBase64String(gmImport.sDox));
+            xmlConfigData.LoadXml(sGameXml);
             Debug.Log("No Update Ended");
         }
 
@@ -346,22 +346,21 @@ namespace Assets.Script.ScriptObjects
                         byte[] packet = Convert.FromBase64String(sBase64Packed);
                         packet = Decompress(packet);
 
-                        var sx= Encoding.ASCII.GetString(packet);
-                        sBase64Packed = Encoding.ASCII.GetString(Convert.FromBase64String(sx));
+                        var sBase64Xml= Encoding.ASCII.GetString(packet);
 
-                        xmlConfigData.LoadXml(sBase64Packed);
+                        xmlConfigData.LoadXml(Encoding.ASCII.GetString(Convert.FromBase64String(sBase64Xml)));
 
                         gmImport.bUpdate = true;
             }
-            catch(Exception pp){
+            catch(Exception ex){
 
-                    Debug.Log(pp);
+                    Debug.Log(ex);
 
                     Debug.Log("Is this why????");
                 
                 gmImport.bUpdate=false;
-                string String = Encoding.ASCII.GetString(Convert.FromBase64String(gmImport.sDox));
-                xmlConfigData.LoadXml(String);
+                string sGameXml = Encoding.ASCII.GetString(Convert.FromBase64String(gmImport.sDox));
+                xmlConfigData.LoadXml(sGameXml);
             }
         }
 

@@ -86,10 +86,10 @@ namespace Assets.Script.Variables
         /// </summary>
         public void SetThisImage()
         {
-            var shXPos = lstAttrValues.Where(x => x.clsAttrClass.sClassCode == "[SPRITE].[2D]").FirstOrDefault();
-            if (shXPos == null)
+            var atrSprite = lstAttrValues.Where(x => x.clsAttrClass.sClassCode == "[SPRITE].[2D]").FirstOrDefault();
+            if (atrSprite == null)
                 return;
-            string sSprite = shXPos.fValue;
+            string sSprite = atrSprite.fValue;
             GameSprite spr = GlobalObjects.lstSprites.Where(x => x.sImageCode == sSprite).FirstOrDefault();
             if (spr == null)
             {
@@ -177,20 +177,20 @@ namespace Assets.Script.Variables
 
             if (objClass.lstAttributes.Where(x => x.clsAttrClass.sClassCode == "[MODEL].[3D]").Count() > 0)
             {
-                ObjectAttributes g1 = objClass.lstAttributes.Where(x => x.clsAttrClass.sClassCode == "[MODEL].[3D]").FirstOrDefault();
+                ObjectAttributes atrModel = objClass.lstAttributes.Where(x => x.clsAttrClass.sClassCode == "[MODEL].[3D]").FirstOrDefault();
                 // The model must be listed by name and exist as a prefab at "Models/<name>" in a
                 // Resources folder. If either is missing, the method returns here, so naming,
                 // action queuing and character logic are skipped.
-                GameModel mdy = GlobalObjects.lstModels.Where(x => x.sModelName == g1.fValue).FirstOrDefault();
-                if (mdy == null)
+                GameModel mdl = GlobalObjects.lstModels.Where(x => x.sModelName == atrModel.fValue).FirstOrDefault();
+                if (mdl == null)
                 {
                     Debug.Log("Model class not found");
                     return;
                 }
-                GameObject prefab = Resources.Load<GameObject>("Models/" + g1.fValue);
+                GameObject prefab = Resources.Load<GameObject>("Models/" + atrModel.fValue);
                 if (prefab == null)
                 {
-                    Debug.Log("Model file not found : " + g1.fValue );
+                    Debug.Log("Model file not found : " + atrModel.fValue );
                     return;
                 }
                 gmeCreated = GameObject.Instantiate(prefab, new Vector3(0, 0, 0), Quaternion.identity);
@@ -206,7 +206,7 @@ namespace Assets.Script.Variables
                 // For each scripted part this handles "<name> 1", "<name> 2" and so on up to the
                 // first missing number, then the unnumbered child. A gap ends the numbered search.
                 // If the unnumbered child is missing, the numbered ones are skipped as well.
-                foreach (var mp in mdy.lstScripts)
+                foreach (var mp in mdl.lstScripts)
                 {
                     try {
                         if (pltr.Find(mp.sCubeName) == null)
@@ -286,11 +286,11 @@ namespace Assets.Script.Variables
             {
                 // Each class action becomes one queue item holding only its ON_VAR_CREATE calls.
                 // An action with none still queues an empty item.
-                foreach (var u in objClass.lstActions)
+                foreach (var ga in objClass.lstActions)
                 {
                     var actn = new Script.Logic.QueueItems();
                     actn.clsAction = new System.Collections.Generic.List<GenericActions_Window>();
-                    foreach (var sActionVal in u.lstActions2Call.Where(x => x.sVarType == "ON_VAR_CREATE").ToList())
+                    foreach (var sActionVal in ga.lstActions2Call.Where(x => x.sVarType == "ON_VAR_CREATE").ToList())
                     {
                         var tpVal = new GenericActions_Window();
                         tpVal.sMethod = sActionVal.sMethod;

@@ -374,13 +374,13 @@ namespace Assets.Script.Variables
         {
             // float.Parse uses the current culture and throws on bad text before the length check
             // runs. "1,2" parses and gives Vector3.one; "1,a,2" throws.
-            float[] stringArray = rString.Split(',').Select(float.Parse).ToArray();
-            if (stringArray.Length != 3)
+            float[] fzValues = rString.Split(',').Select(float.Parse).ToArray();
+            if (fzValues.Length != 3)
             {
-                Debug.Log("not a valid Vector - " + rString + " = " + stringArray.Length);
+                Debug.Log("not a valid Vector - " + rString + " = " + fzValues.Length);
                 return Vector3.one;
             }
-            return new Vector3(stringArray[0], stringArray[1], stringArray[2]);
+            return new Vector3(fzValues[0], fzValues[1], fzValues[2]);
         }
 
         /// <summary>
