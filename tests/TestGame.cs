@@ -126,7 +126,7 @@ namespace Tests
                 new XElement("Menu", lstMenu));
             string sDir = Path.Combine(Path.GetTempPath(), "GamePlayerTests", "Games" + Guid.NewGuid());
             Directory.CreateDirectory(sDir);
-            xGame.Save(Path.Combine(sDir, "55.xml"));
+            xGame.Save(Path.Combine(sDir, Assets.Script.ScriptObjects.Loader.iDefaultGame + ".xml"));
             return sDir;
         }
     }
