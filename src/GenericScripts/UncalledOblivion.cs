@@ -67,7 +67,7 @@ namespace Assets.GenericScripts
             a.sValue = sCreateClassList;
             a.iActionRepeat = 0; a.iActionDelay = 0;
             // All tiles go in a single queued action, so the whole map is created together.
-            QueueManager.lstQueue.Add(new QueueItems { clsAction = new List<Assets.Script.Variables.GenericActions_Window>() { a } });
+            QueueManager.lstQueue.Add(new QueueItems { clsAction = new List<GenericActions_Window>() { a } });
         }
 
         private void Startup()

@@ -74,7 +74,7 @@ namespace Assets.ImportedScripts
                 // Zero repeat and delay make the action run once as soon as the queue handles it.
                 a.iActionRepeat = 0; a.iActionDelay = 0;
                 Debug.Log(a.sValue);
-                QueueManager.lstQueue.Add(new QueueItems { clsAction = new List<Assets.Script.Variables.GenericActions_Window>() { a } });
+                QueueManager.lstQueue.Add(new QueueItems { clsAction = new List<GenericActions_Window>() { a } });
             }
         }
 

@@ -186,7 +186,7 @@ namespace Assets.Script.ScriptObjects
                         var sI = Encoding.ASCII.GetString(Convert.FromBase64String((audNode).Attributes["ID"].Value));
 
                         var sSamples = sI.Split(';');
-                        var fzAudioData = Array.ConvertAll(sSamples, new Converter<string, float>(Assets.Script.Audio.Loader.ParseWithError));
+                        var fzAudioData = Array.ConvertAll(sSamples, Assets.Script.Audio.Loader.ParseWithError);
 
                       
                         AudioDataSet ads = new AudioDataSet()

@@ -289,7 +289,7 @@ namespace Assets.Script.Variables
                 foreach (var ga in objClass.lstActions)
                 {
                     var actn = new Script.Logic.QueueItems();
-                    actn.clsAction = new System.Collections.Generic.List<GenericActions_Window>();
+                    actn.clsAction = new List<GenericActions_Window>();
                     foreach (var sActionVal in ga.lstActions2Call.Where(x => x.sVarType == "ON_VAR_CREATE").ToList())
                     {
                         var tpVal = new GenericActions_Window();

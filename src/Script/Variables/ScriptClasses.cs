@@ -133,8 +133,6 @@ namespace Assets.Script.Variables
 
             if (bPerm)
             {
-                // Any is cheaper than Count and the query runs twice; a single FirstOrDefault with
-                // a null check does both jobs in one pass.
                 if (GlobalObjects.lstPermVariables.Where(x => x.sRef == sRef).Count() > 0)
                 {
                     GlobalObjects.lstPermVariables.Where(x => x.sRef == sRef).FirstOrDefault().sValue = _sValue;
